@@ -1,0 +1,8 @@
+namespace TORVAVIA
+{
+	public enum BattleResultType
+	{
+		Win,
+		Lose,
+	}
+}

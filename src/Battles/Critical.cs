@@ -1,0 +1,10 @@
+namespace TORVAVIA.Battles
+{
+	public enum Critical
+	{
+		Fail,
+		Success,
+		Strong,
+	}
+
+}

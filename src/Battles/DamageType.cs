@@ -1,0 +1,8 @@
+namespace TORVAVIA.Battles
+{
+	public enum DamageType
+	{
+		Damage,
+		Heal,
+	}
+}

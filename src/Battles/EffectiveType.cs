@@ -1,0 +1,9 @@
+namespace TORVAVIA.Battles
+{
+	public enum EffectiveType
+	{
+		Normal,
+		Resist,
+		Weak,
+	}
+}

@@ -1,0 +1,7 @@
+namespace TORVAVIA.Battles
+{
+	public enum EventType
+	{
+		EquipmentStolen,
+	}
+}

@@ -1,0 +1,11 @@
+namespace TORVAVIA.Battles
+{
+	public enum RelativePosition
+	{
+		HigherToLower,
+		LowerToHigher,
+		VeryLowerToHigher,
+		SameHeight,
+	}
+
+}

@@ -1,0 +1,7 @@
+namespace TORVAVIA.Battles {
+	using UnityEngine;
+	using TORVAVIA;
+
+	public abstract class Turn {
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace TORVAVIA
+{
+	public enum CellState
+	{
+		Default,
+		Fire,
+		Dispel,
+		Heal,
+	}
+}

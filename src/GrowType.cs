@@ -1,0 +1,8 @@
+namespace TORVAVIA
+{
+	public enum GrowType
+	{
+		Default,
+		Slow,
+	}
+}

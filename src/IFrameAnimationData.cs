@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace TORVAVIA
+{
+	public interface IFrameAnimationData
+	{
+		Sprite GetSprite(string key);
+	}
+}

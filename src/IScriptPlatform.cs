@@ -1,0 +1,8 @@
+namespace TORVAVIA
+{
+	public interface IScriptPlatform
+	{
+		TalkSystem TalkSystem { get; }
+		LetterBox LetterBox { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace TORVAVIA
+{
+	public interface IWeatherEffector
+	{
+		LightingController LightingController { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace TORVAVIA
+{
+	public enum MoveRangeType
+	{
+		Default,
+		Cross,
+		NearFriend,
+		Teleport,
+	}
+}

@@ -1,0 +1,8 @@
+namespace TORVAVIA
+{
+	public enum PartyType
+	{
+		Friend,
+		Enemy,
+	}
+}

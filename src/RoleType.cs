@@ -1,0 +1,8 @@
+namespace TORVAVIA
+{
+	public enum RoleType
+	{
+		Default,
+		Attacker,
+	}
+}

@@ -1,0 +1,9 @@
+namespace TORVAVIA
+{
+	public enum SexType
+	{
+		Undefined,
+		Male,
+		Female,
+	}
+}

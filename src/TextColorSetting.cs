@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TORVAVIA
+{
+	[DisallowMultipleComponent]
+	[RequireComponent(typeof(Text))]
+	[RequireComponent(typeof(Shadow))]
+	public class TextColorSetting : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TORVAVIA
+{
+	[RequireComponent(typeof(Toggle))]
+	public class ToggleColorSetting : MonoBehaviour
+	{
+	}
+}
