@@ -1,4 +1,5 @@
 using System;
+using Action = System.Action;
 using UnityEngine;
 using System.Collections;
 using TORVAVIA.Battles;

@@ -14,7 +14,7 @@ namespace TORVAVIA
 		/// A null ability hides the window instead of showing stale text; a null or empty
 		/// description falls back to the ability's own text.
 		/// </summary>
-		public void Set(Ability ability , Unit user, string description = null)
+		public void Set(Ability ability , Unit user = null, string description = null)
 		{
 			if(ability == null)
 			{

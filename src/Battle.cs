@@ -94,7 +94,7 @@ namespace TORVAVIA {
 			var t = new TiledMap(Stage.tiledMap);
 			yield return TaskManager.Instance.StartCoroutineAsync(battleField.CreateAsync(t, eyeTarget.CameraDistance));
 			EyeTarget.Bounds = BattleField.GetEyeTargetBounds(EyeTarget);
-			Battles.BattleUtil.InitializePostEffect(eyeTarget, t);
+			BattleUtil.InitializePostEffect(eyeTarget, t);
 			cycleScripts = new List<Battles.BattleCycleScript>();
 			if (Stage.IsDemo) {
 				// Do Nothing.
@@ -142,12 +142,12 @@ namespace TORVAVIA {
 					}
 				}
 			}
-			tasks.Enqueue(new Battles.ScriptTask(Stage.StartScript, UI));
+			tasks.Enqueue(new ScriptTask(Stage.StartScript, UI));
 			foreach (var it in cycleScripts) {
 				if (it.Finished) {
 					continue;
 				}
-				tasks.Enqueue(new Battles.ScriptTask(it, UI));
+				tasks.Enqueue(new ScriptTask(it, UI));
 			}
 			var weatherLoader = new WeatherLoader(Stage.Weather);
 			yield return weatherLoader;
@@ -253,7 +253,7 @@ namespace TORVAVIA {
 				if (it.Finished) {
 					continue;
 				}
-				var script = new Battles.ScriptTask(it, UI);
+				var script = new ScriptTask(it, UI);
 				script.Start();
 				while (!script.Finished) {
 					yield return null;
@@ -365,7 +365,7 @@ namespace TORVAVIA {
 				if (it.Finished) {
 					continue;
 				}
-				var script = new Battles.ScriptTask(it, UI);
+				var script = new ScriptTask(it, UI);
 				script.Start();
 				while (!script.Finished) {
 					yield return null;
@@ -376,7 +376,7 @@ namespace TORVAVIA {
 				if (it.Finished) {
 					continue;
 				}
-				var script = new Battles.ScriptTask(it, UI);
+				var script = new ScriptTask(it, UI);
 				script.Start();
 				while (!script.Finished) {
 					yield return null;
@@ -401,10 +401,10 @@ namespace TORVAVIA {
 			}
 			return heatMap;
 		}
-		public List<Battles.Unit> ComputeAbilityTargets(int x, int y, Battles.UnitAttackStatus attacker, out HashSet<Point2> area) {
+		public List<Battles.Unit> ComputeAbilityTargets(int x, int y, UnitAttackStatus attacker, out HashSet<Point2> area) {
 			area = battleField.ComputeRange(x, y, attacker.ability.area.Min, attacker.ability.area.GetMax(attacker.status.FinalStatus[StatusType.射程]), attacker.ability.area.Type, attacker.unit);
 			var ret = FindUnits(area);
-			if (attacker.ability.Type == Battles.EngageAbilityType.Attack) {
+			if (attacker.ability.Type == EngageAbilityType.Attack) {
 				// The caster stays among the targets only with the self-harm factor. The
 				// friend-or-foe factor removes allies but keeps the caster.
 				if ((attacker.status.AttackStatus.Factors & FactorTypes.自傷) == 0) {
@@ -421,7 +421,7 @@ namespace TORVAVIA {
 		/// A single Board is cached and rewritten on every call, so the returned map must not be
 		/// expected to stay valid across calls made concurrently.
 		/// </summary>
-		public DistanceMap<Point2> ComputeCellDistance(int x, int y, int range, int upRange, int downRange, bool ignoreCost, bool ignoreEnemy, Battles.PartyType subjectParty, CellTypes traversableCellTypes, CellTypes stoppableCellTypes, CellTypes properCellTypes) {
+		public DistanceMap<Point2> ComputeCellDistance(int x, int y, int range, int upRange, int downRange, bool ignoreCost, bool ignoreEnemy, PartyType subjectParty, CellTypes traversableCellTypes, CellTypes stoppableCellTypes, CellTypes properCellTypes) {
 			if (boardCache is null) {
 				boardCache = new Battles.Board(battleField.Cells);
 			}
@@ -455,13 +455,13 @@ namespace TORVAVIA {
 			var result = board.ComputeDistancesFrom(new Point2(x, y), range);
 			return result;
 		}
-		public HashSet<Point2> ComputeMoveRange(out DistanceMap<Point2> distanceMap, Battles.Unit unit, Battles.MoveAbility ability) {
+		public HashSet<Point2> ComputeMoveRange(out DistanceMap<Point2> distanceMap, Battles.Unit unit, MoveAbility ability) {
 			var status = unit.ComputeStatus();
 			var selectableCells = status.StoppableCellTypes;
 			var moveRange = new HashSet<Point2>();
 			// Near-friend movement targets the four neighbours of every ally, the moving unit
 			// included, and has no distance map.
-			if (ability.RangeType == Battles.MoveRangeType.NearFriend) {
+			if (ability.RangeType == MoveRangeType.NearFriend) {
 				distanceMap = null;
 				foreach (var it in AllUnits) {
 					if (it.Party == unit.Party) {
@@ -476,9 +476,9 @@ namespace TORVAVIA {
 				}
 			} else {
 				var range = status.FinalStatus[StatusType.移動] + ability.RangeOffset;
-				if (ability.RangeType == Battles.MoveRangeType.Teleport) {
+				if (ability.RangeType == MoveRangeType.Teleport) {
 					distanceMap = null;
-					moveRange.UnionWith(battleField.ComputeRange(unit.position.x, unit.position.y, 0, range, Battles.AreaType.Distance, unit).Where(a => (battleField.Cells[a.x, a.y].MoveType & selectableCells) != 0));
+					moveRange.UnionWith(battleField.ComputeRange(unit.position.x, unit.position.y, 0, range, AreaType.Distance, unit).Where(a => (battleField.Cells[a.x, a.y].MoveType & selectableCells) != 0));
 				} else {
 					var upRange = status.FinalStatus[StatusType.上方移動] + ability.RangeOffset;
 					var downRange = status.FinalStatus[StatusType.下方移動] + ability.RangeOffset;
@@ -489,9 +489,9 @@ namespace TORVAVIA {
 							continue;
 						}
 						switch (ability.RangeType) {
-							case Battles.MoveRangeType.Default:
+							case MoveRangeType.Default:
 								break;
-							case Battles.MoveRangeType.Cross:
+							case MoveRangeType.Cross:
 								if (it.Key.x != distanceMap.Pivot.x && it.Key.y != distanceMap.Pivot.y) {
 									continue;
 								}
@@ -527,8 +527,8 @@ namespace TORVAVIA {
 			RefreshZoc();
 			RefreshUI();
 		}
-		public Battles.Unit CreateGuestUnit(Battles.PartyType party, int x, int y, Shell shell, int level, float angle) {
-			if (party == Battles.PartyType.Enemy) {
+		public Battles.Unit CreateGuestUnit(PartyType party, int x, int y, Shell shell, int level, float angle) {
+			if (party == PartyType.Enemy) {
 				level += EnemyLevelOffset;
 			}
 			var ret = unitManager.CreateGuest(party, x, y, shell, level);
@@ -538,7 +538,7 @@ namespace TORVAVIA {
 			RefreshUI();
 			return ret;
 		}
-		public Battles.Unit CreateUnit(Battles.PartyType party, int x, int y, Ghost ghost) {
+		public Battles.Unit CreateUnit(PartyType party, int x, int y, Ghost ghost) {
 			var ret = unitManager.Create(party, x, y, ghost);
 			ret.transform.parent = transform;
 			ret.LookAt(Battles.StageUtil.GetBounds(battleField.Width, battleField.Height).center);
@@ -613,6 +613,13 @@ namespace TORVAVIA {
 				UI.CreateRewardView(exp, previousLevel, units, money, drops, AutoMode, callback);
 			}
 		}
+		public void ShowRewardView(string headerMessage, string footerMessage1, string footerMessage2, int currentMoney, IEnumerable<Article> currentArticles, Action callback) {
+			if (IsSimulate) {
+				callback?.Invoke();
+			} else {
+				UI.CreateRewardView(null, null, null, currentMoney, currentArticles?.ToArray(), AutoMode, callback, headerMessage, footerMessage1, footerMessage2);
+			}
+		}
 		public void ShowClearRewardView(int money, int rewardUnlockAbilityPoint, Article[] drops, Action callback) {
 			UI.CreateClearRewardView(money, rewardUnlockAbilityPoint, drops, callback);
 		}
@@ -621,7 +628,7 @@ namespace TORVAVIA {
 			var cells = new List<Point2>();
 			for (int i = 0; i < battleField.Width; i++) {
 				for (int j = 0; j < battleField.Height; j++) {
-					if (battleField.Cells[i, j].GetZoc(Battles.PartyType.Friend) || battleField.Cells[i, j].GetZoc(Battles.PartyType.Enemy)) {
+					if (battleField.Cells[i, j].GetZoc(PartyType.Friend) || battleField.Cells[i, j].GetZoc(PartyType.Enemy)) {
 						cells.Add(new Point2(i, j));
 					}
 				}
@@ -646,7 +653,7 @@ namespace TORVAVIA {
 				}
 				var zoc = unit.ComputeStatus().Zoc;
 				if (zoc > 0) {
-					var area = battleField.ComputeRange(unit.position.x, unit.position.y, 0, zoc, Battles.AreaType.Distance, null);
+					var area = battleField.ComputeRange(unit.position.x, unit.position.y, 0, zoc, AreaType.Distance, null);
 					foreach (var it in area) {
 						battleField.Cells[it.x, it.y].SetZoc(unit.Party);
 					}

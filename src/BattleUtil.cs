@@ -44,7 +44,7 @@ namespace TORVAVIA
 		/// Hides the current scene, runs the battle scene, then brings the first scene back and
 		/// unloads the battle.
 		/// </summary>
-		public static IEnumerator StartBattleCoroutine(GameObject sceneGameObject, GameObject prefab, bool isSimulate, int enemyLevelOffset, Action<BattleResultType, Battles.Context> callback)
+		public static IEnumerator StartBattleCoroutine(GameObject sceneGameObject, GameObject prefab, bool isSimulate = false, int enemyLevelOffset = 0, Action<BattleResultType, Battles.Context> callback = null)
 		{
 			var processing = true;
 			var req = Battle.LoadAsync(prefab, isSimulate, enemyLevelOffset, a=>

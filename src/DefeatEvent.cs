@@ -9,14 +9,14 @@ namespace TORVAVIA
     {
         [SerializeField] ShellType shell;
 
-        protected abstract Task OnDefeated();
+        protected abstract System.Collections.IEnumerator OnDefeated();
 
         public override int Order
         {
             get { return 0; }
         }
 
-        protected override Task ProcessCoroutine()
+        protected override System.Collections.IEnumerator ProcessCoroutine()
         {
             // OnDefeated runs once, when the unit is first seen dying. Finished then stops this
             // script.

@@ -5,6 +5,7 @@ namespace TORVAVIA
 	[Flags]
 	public enum ElementTypes
 	{
+		None = 0,
 		/// <summary>
 		/// Bits 0 and 1 mark the physical or magical kind, and bit 8 onward marks elements, so the
 		/// two can be combined.

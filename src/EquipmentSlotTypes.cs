@@ -5,6 +5,7 @@ namespace TORVAVIA
 	[Flags]
 	public enum EquipmentSlotTypes
 	{
+		None = 0,
 		近接武器 = 1 << 0,
 		射撃武器 = 1 << 1,
 		体 = 1 << 2,

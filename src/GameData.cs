@@ -296,7 +296,7 @@ namespace TORVAVIA
 
         public Ghost CreateGhost(ShellType shell)
         {
-            Spec spec = ShellTypeExpand.Load(shell);
+            Shell spec = ShellTypeExpand.Load(shell);
             Ghost item = new Ghost(spec);
             this.Ghosts.Add(item);
             return item;

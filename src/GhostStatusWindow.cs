@@ -1,4 +1,5 @@
 using System;
+using Action = System.Action;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -184,7 +185,7 @@ namespace TORVAVIA
 			{
 				// A flags enum can hold several families, so every set flag is appended with no
 				// separator.
-				if ((unitStatus.Families & familyTypes) != FamilyTypes.なし)
+				if ((unitStatus.Families & familyTypes) != FamilyTypes.None)
 				{
 					stringBuilder.Append(familyTypes.ToString());
 				}
@@ -205,7 +206,7 @@ namespace TORVAVIA
 						Localization.Get("Element." + key.ToString())
 					}));
 				}
-				else if ((unitStatus.AbsorbElements & key) != ElementTypes.なし)
+				else if ((unitStatus.AbsorbElements & key) != ElementTypes.None)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.Absorb", new string[]
 					{

@@ -41,7 +41,7 @@ namespace TORVAVIA
         /// <summary>
         /// Moving always disables this ability, as does マヒ. usedMainAbility is ignored.
         /// </summary>
-        public bool IsEnable(Unit unit, bool moved, bool usedMainAbility)
+        public bool IsEnable(Unit unit, bool moved = false, bool usedMainAbility = false)
         {
             if (moved) return false;
 

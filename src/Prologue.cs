@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using TORVAVIA.Battles;
-using TORVAVIA.Wdb;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -19,7 +19,7 @@ namespace TORVAVIA
             get { return coroutine != null; }
         }
 
-        public void Execute(IScriptPlatform platform, System.Action callback)
+        public void Execute(IScriptPlatform platform, System.Action callback = null)
         {
             this.ScriptPlatform = platform;
 

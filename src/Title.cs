@@ -52,13 +52,13 @@ namespace TORVAVIA
 					"no", () =>
 					{
 						GameData.CreateInitialData();
-						SelectStage.LoadAsync(nextIsIntro: true);
+						SelectStage.LoadAsync(startInitialStage: true);
 					});
 			}
 			else
 			{
 				GameData.CreateInitialData();
-				SelectStage.LoadAsync(nextIsIntro: true);
+				SelectStage.LoadAsync(startInitialStage: true);
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace TORVAVIA
 				{
 					saveDataView.gameObject.SetActive(false);
 					GameData.Create(saveData);
-					SelectStage.LoadAsync(nextIsIntro: false);
+					SelectStage.LoadAsync(startInitialStage: false);
 				}
 			});
 		}

@@ -31,7 +31,7 @@ namespace TORVAVIA
 		}
 
 
-		public static Move Move(GameObject target, float duration, bool scaledTime = true)
+		public static Move Move(GameObject target, float duration = 0.2f, bool scaledTime = true)
 		{
 			var t = Create(target);
 			var entity = new Move(target, duration, scaledTime);
@@ -49,7 +49,7 @@ namespace TORVAVIA
 		}
 
 
-		public static Tweens.Color Color(GameObject target, float duration, bool scaledTime = true)
+		public static Tweens.Color Color(GameObject target, float duration = 0.2f, bool scaledTime = true)
 		{
 			var t = Create(target);
 			var entity = new Tweens.Color(target, duration, scaledTime);
@@ -138,6 +138,6 @@ namespace TORVAVIA
 		}
 
 		
-		private List<Entity> entities = new List<Entity>();
+		private List<Tweens.Entity> entities = new List<Tweens.Entity>();
 	}
 }

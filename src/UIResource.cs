@@ -63,7 +63,7 @@ namespace TORVAVIA
 		/// <param name="acceptBackKey">取消アクションが実行できるかどうか</param>
 		/// <returns>作ったダイアログ</returns>
 		public ConfirmDialog CreateConfirmDialog(string message, string submitText, string cancelText,
-			Action onSubmitted, Action onCanceled,
+			Action onSubmitted, Action onCanceled = null,
 			bool acceptBackKey = true)
 		{
 			// Each call instantiates a fresh dialog from the prefab, so callers own the returned
@@ -81,7 +81,7 @@ namespace TORVAVIA
 		/// <param name="submitText">実行ボタンの表示名</param>
 		/// <param name="onSubmitted">実行時に呼ばれる処理</param>
 		/// <returns>作ったダイアログ</returns>
-		public ConfirmDialog CreateOkDialog(string message, string submitText, Action onSubmitted)
+		public ConfirmDialog CreateOkDialog(string message, string submitText, Action onSubmitted = null)
 		{
 			GameObject go = Instantiate(this.okDialogPrefab);
 			ConfirmDialog dialog = go.GetComponent<ConfirmDialog>();
@@ -97,7 +97,7 @@ namespace TORVAVIA
 		/// <param name="message">メッセージ</param>
 		/// <param name="onSubmitted">実行時に呼ばれる処理</param>
 		/// <returns>作ったダイアログ</returns>
-		public ConfirmDialog CreateNotice(string message, Action onSubmitted)
+		public ConfirmDialog CreateNotice(string message, Action onSubmitted = null)
 		{
 			GameObject go = Instantiate(this.noticePrefab);
 			ConfirmDialog dialog = go.GetComponent<ConfirmDialog>();

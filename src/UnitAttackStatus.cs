@@ -1,4 +1,4 @@
-using Addition = TORVAVIA.Battles.Reaction.Addition;
+using Addition = TORVAVIA.Addition;
 
 namespace TORVAVIA
 {

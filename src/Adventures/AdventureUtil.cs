@@ -17,7 +17,7 @@ namespace TORVAVIA.Adventures
 		/// <param name="prefab">アドベンチャーのプレハブ</param>
 		/// <param name="callback">完了後に実行する処理</param>
 		/// <returns>呼び出し用コルーチン</returns>
-		public static IEnumerator StartCoroutine(GameObject sceneGameObject, GameObject prefab, Action callback)
+		public static IEnumerator StartCoroutine(GameObject sceneGameObject, GameObject prefab, Action callback = null)
 		{
 			bool processing = true;
 			// The callback runs after the adventure's fade-out, re-showing the original scene and

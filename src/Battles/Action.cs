@@ -41,12 +41,12 @@ namespace TORVAVIA.Battles
 			// that enough remains.
 			this.Unit.UsedCounts[this.Ability] += 1;
 			this.Unit.MPCount -= this.Ability.MPCost;
-			if (this.Unit.Party == Battles.PartyType.Player) {
+			if (this.Unit.Party == PartyType.Friend) {
 				// Only player units pay money; the cost depends on the ghost's level.
 				GameData.Instance.Money -= this.Ability.GetMoneyCost(this.Unit.Ghost.Level);
 			}
 			if (this.Ability.ConsumeArticle) {
-				if (this.Unit.Party == PartyType.Player) {
+				if (this.Unit.Party == PartyType.Friend) {
 					// プレイヤーの場合は所持数を減らす
 					GameData.Instance.ArticleCounts[this.Ability.ConsumeArticle]--;
 				}

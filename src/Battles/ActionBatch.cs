@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using TORVAVIA.Battles;
 using UnityEngine;
-using ReactionParameter = TORVAVIA.Battles.Reaction.Parameter;
+using ReactionParameter = TORVAVIA.Battles.ReactionParameter;
 
 namespace TORVAVIA.Battles
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using ReactionParameter = TORVAVIA.Battles.Reaction.Parameter;
+using ReactionParameter = TORVAVIA.Battles.ReactionParameter;
 
 namespace TORVAVIA.Battles
 {

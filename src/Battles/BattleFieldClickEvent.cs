@@ -26,7 +26,7 @@ namespace TORVAVIA.Battles
 		/// with a Disable or callbacks pile up. Long tap stays off whatever enableLongTap is
 		/// passed.
 		/// </summary>
-		public void Enable(Battle battle, Action onSubmit, Action onCancel, Action onMove, HashSet<Point2> longTappableCells, bool enableLongTap)
+		public void Enable(Battle battle, System.Action onSubmit, System.Action onCancel, System.Action onMove, HashSet<Point2> longTappableCells, bool enableLongTap)
 		{
 			this.Battle = battle;
 			Modal.enabled = true;

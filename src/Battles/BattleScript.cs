@@ -179,7 +179,7 @@ namespace TORVAVIA.Battles {
 		/// </summary>
 		protected static IEnumerator PlayAbilityEffectDemo(EngageAbility ability, Unit unit, Point2 targetCell) {
 			Battle.Instance.EyeTarget.MoveTo(unit.PivotPosition);
-			var damage = new Damage(ability.Type == EngageAbilityType.Attack ? DamageType.Physic : DamageType.Chant, 1, DamageResultType.Success, Critical.Fail, EffectiveType.Normal, false);
+			var damage = new Damage(ability.Type == EngageAbilityType.Attack ? DamageType.Damage : DamageType.Heal, 1, DamageResultType.Success, Critical.Fail, EffectiveType.Normal, false);
 			var damages = Enumerable.Repeat(damage, ability.hitCount).ToList();
 			var attackStatus = new UnitAttackStatus(unit, ability);
 			HashSet<Point2> area;

@@ -175,16 +175,16 @@ namespace TORVAVIA.Battles
             return obj.GetComponent<Gauge>();
         }
 
-        public void CreateRewardView(IntDictionary<Unit> exps, IntDictionary<Unit> previousLevels, Unit[] units, int money, Article[] drops, bool auto, Action callback)
+        public void CreateRewardView(IntDictionary<Unit> exps, IntDictionary<Unit> previousLevels, Unit[] units, int money, Article[] drops, bool auto, System.Action callback, string headerMessage = null, string footerMessage1 = null, string footerMessage2 = null)
         {
             var obj = Instantiate(rewardViewPrefab);
             var view = obj.GetComponent<RewardView>();
             // In auto mode the reward view closes by itself after 1 second; otherwise it waits for
             // a click.
-            view.Show(exps, previousLevels, units, money, 0, drops, auto ? (float?)1.0f : (float?)null, callback);
+            view.Show(exps, previousLevels, units, money, 0, drops, auto ? (float?)1.0f : (float?)null, callback, headerMessage, footerMessage1, footerMessage2);
         }
 
-        public void CreateClearRewardView(int money, int rewardUnlockAbilityPoint, Article[] drops, Action callback)
+        public void CreateClearRewardView(int money, int rewardUnlockAbilityPoint, Article[] drops, System.Action callback)
         {
             var obj = Instantiate(clearRewardViewPrefab);
             var view = obj.GetComponent<RewardView>();

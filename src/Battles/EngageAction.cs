@@ -12,7 +12,7 @@ namespace TORVAVIA.Battles {
         public readonly EngageExpectation.Result engageResult;
         public readonly HashSet<Point2> area;
 
-        public EngageAction(Unit unit, EngageAbility ability, Point2 position, List<Unit> targets) : base(unit, ability) {
+        public EngageAction(Unit unit, EngageAbility ability, Point2 position, List<Unit> targets = null) : base(unit, ability) {
             this.position = position;
             // An override ability for this position replaces the given one before the status,
             // range and results are built.

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using TORVAVIA.Battles;
-using TORVAVIA.Data;
-using TORVAVIA.Diagnostics;
 using UnityEngine;
 
 namespace TORVAVIA.Battles
@@ -96,7 +94,7 @@ namespace TORVAVIA.Battles
 
             for(int i = 0; i < attacker.ability.hitCount; i++)
             {
-                if(builder.DamageType == DamageType.Physical)
+                if(builder.DamageType == DamageType.Damage)
                 {
                     var damage = builder.DamageExpectation();
 
@@ -262,7 +260,7 @@ namespace TORVAVIA.Battles
                 var builder = pair.Value;
 
                 // 物理攻撃なら手数分の処理を行う
-                if(builder.DamageType == DamageType.Physical && attacker.ability.hitCount > 0)
+                if(builder.DamageType == DamageType.Damage && attacker.ability.hitCount > 0)
                 {
                     List<Damage> damages;
                     result.damages.TryGetValue(attackee, out damages);

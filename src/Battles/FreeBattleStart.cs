@@ -1,5 +1,5 @@
 using System.Collections;
-using StageResultType = TORVAVIA.Battles.BattleResultType;
+using StageResultType = TORVAVIA.BattleResultType;
 using System.Collections.Generic;
 using TORVAVIA.Battles;
 using UnityEngine;

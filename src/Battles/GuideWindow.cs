@@ -15,13 +15,13 @@ namespace TORVAVIA.Battles
         [SerializeField]
         Button button;
 
-        Action CancelCallback
+        System.Action CancelCallback
         {
             get;
             set;
         }
 
-        public void Show(string text, Action cancelCallback)
+        public void Show(string text, System.Action cancelCallback)
         {
             this.label.text = text;
             this.CancelCallback = cancelCallback;

@@ -33,7 +33,7 @@ namespace TORVAVIA.Battles
         public void Show(bool succeeded, int rewardMoney, int rewardUnlockAbilityPoint, Article[] rewardArticles, Action<BattleResultType> completion)
         {
             this.Completion = completion;
-            this.resultType = succeeded ? BattleResultType.Succeeded : BattleResultType.Failed;
+            this.resultType = succeeded ? BattleResultType.Win : BattleResultType.Lose;
             this.rewardMoney = rewardMoney;
             this.rewardArticles = rewardArticles;
             this.rewardUnlockAbilityPoint = rewardUnlockAbilityPoint;

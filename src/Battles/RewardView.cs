@@ -26,13 +26,13 @@ namespace TORVAVIA.Battles
 
         bool auto;
 
-        Action Callback
+        System.Action Callback
         {
             get;
             set;
         }
 
-        public void Show(IntDictionary<Unit> exps, IntDictionary<Unit> previousLevels, Unit[] units, int money, int rewardUnlockAbilityPoint, Article[] drops, float? autoDuration, Action callback)
+        public void Show(IntDictionary<Unit> exps, IntDictionary<Unit> previousLevels, Unit[] units, int money, int rewardUnlockAbilityPoint, Article[] drops, float? autoDuration, System.Action callback, string headerMessage = null, string footerMessage1 = null, string footerMessage2 = null)
         {
             gameObject.SetActive(true);
             // Opens by growing from flat to full height over 0.1 seconds.
@@ -58,6 +58,8 @@ namespace TORVAVIA.Battles
                     expList.Add(s);
                 }
             }
+            // The header leads the top section and the footers close the bottom one.
+            if (headerMessage != null) expList.Insert(0, headerMessage);
             var expText = string.Join(Environment.NewLine, expList.ToArray());
             // Sections with nothing to list are hidden so no empty label shows.
             if (string.IsNullOrEmpty(expText))
@@ -91,6 +93,8 @@ namespace TORVAVIA.Battles
                     articleList.Add(Localization.Get(d.DisplayName));
                 }
             }
+            if (footerMessage1 != null) articleList.Add(footerMessage1);
+            if (footerMessage2 != null) articleList.Add(footerMessage2);
             if (articleList.Count == 0)
             {
                 this.article.enabled = false;

@@ -64,7 +64,7 @@ namespace TORVAVIA.Battles
 
             // Slides the window in from 512 units to the right of its resting position over half a
             // second.
-            Tween.Move(window, 0.5f, all: true).From(initialPosition.Value + new Vector3(512f, 0f, 0f));
+            Tween.Move(window, 0.5f, scaledTime: true).From(initialPosition.Value + new Vector3(512f, 0f, 0f));
 
             UnitStatus status = unit.ComputeStatus();
             // All later groupings come from this one ordered query, so each group keeps
@@ -330,7 +330,7 @@ namespace TORVAVIA.Battles
 
                 if (act.engageExpectation.builders.Count == 0)
                 {
-                    if (ability.cellState != EngageAbility.CellState.NONE)
+                    if (ability.cellState != CellState.Default)
                     {
                         selectCell.Release();
                         callback(true, act);

@@ -27,7 +27,7 @@ namespace TORVAVIA.Battles {
 		/// Range, zone of control and move-range objects exist only when their flag is set, so
 		/// later code checks them before use.
 		/// </summary>
-		public SelectCell(System.Action<SelectCell, bool> callback, Unit unit, bool acceptCancel, HashSet<Point2> selectableCells, bool drawRange, bool drawZoc, bool drawMoveRangeCell, bool enableLongTap) {
+		public SelectCell(System.Action<SelectCell, bool> callback, Unit unit, bool acceptCancel, HashSet<Point2> selectableCells, bool drawRange = false, bool drawZoc = false, bool drawMoveRangeCell = false, bool enableLongTap = false) {
 			if (drawZoc) {
 				this.zocCellObject = unit.Battle.CreateZocCellObject();
 			}

@@ -1,5 +1,5 @@
 using System.Collections;
-using StageResultType = TORVAVIA.Battles.BattleResultType;
+using StageResultType = TORVAVIA.BattleResultType;
 using System.Collections.Generic;
 using TORVAVIA.Battles;
 using UnityEngine;
@@ -21,7 +21,7 @@ namespace TORVAVIA.Battles
             ShowLetterBox();
             yield return DeploySummoner();
             // Kept in a variable because ShowPurpose needs its Unit once the dialogue ends.
-            var pirate = CreateEnemy("E1", ShellTypeExpand.Load(ShellType.パイレーツ3), 36, 5, autoMotion: true);
+            var pirate = CreateEnemy("E1", ShellTypeExpand.Load(ShellType.パイレーツ3), 36, 5, playMotion: true);
             yield return pirate;
 
             // 会話
@@ -37,11 +37,11 @@ namespace TORVAVIA.Battles
 
             HideTalkSystem();
             // Every enemy here reuses the "E1" label; only type and the two numbers differ.
-            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.ヒーラーE3), 30, 3, autoMotion: true);
-            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.メイジE3), 30, 3, autoMotion: true);
-            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.アーチャーE3), 30, 2, autoMotion: true);
-            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.アーチャーE2), 30, 0, autoMotion: true);
-            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.ウォリアーE3), 30, 2, autoMotion: true);
+            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.ヒーラーE3), 30, 3, playMotion: true);
+            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.メイジE3), 30, 3, playMotion: true);
+            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.アーチャーE3), 30, 2, playMotion: true);
+            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.アーチャーE2), 30, 0, playMotion: true);
+            yield return CreateEnemy("E1", ShellTypeExpand.Load(ShellType.ウォリアーE3), 30, 2, playMotion: true);
             yield return DeploySlaves();
             // The goal shown is the pirate unit, which matches the cycle script ending the battle
             // when it is dying.

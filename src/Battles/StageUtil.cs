@@ -47,7 +47,7 @@ namespace TORVAVIA.Battles {
 			return GetCellPosition(x, y, 0.5f, 0.5f, halfUpCell);
 		}
 
-		public static Vector3 GetCellPosition(int i, int j, float p, float q, bool halfUpCell) {
+		public static Vector3 GetCellPosition(int i, int j, float p, float q, bool halfUpCell = false) {
 			if (halfUpCell) {
 				// Half-up cells squeeze q into the upper half: q=0.5 becomes 0.75, lifting the
 				// center by 0.375 units.

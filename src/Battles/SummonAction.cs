@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TORVAVIA.Battles;
-using TORVAVIA.Data;
 
 namespace TORVAVIA.Battles
 {

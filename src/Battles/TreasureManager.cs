@@ -24,7 +24,7 @@ namespace TORVAVIA.Battles
         /// Returns false only when no land cell exists at or below the spawn column; the chest is
         /// then shown falling off the field and is not recorded.
         /// </summary>
-        public bool TryAdd(Point2 spawnPosition, List<Article> articles, int money)
+        public bool TryAdd(Point2 spawnPosition, List<Article> articles, int money = 0)
         {
             var pos = spawnPosition;
             if (!battle.BattleField.Cells[pos.x, pos.y].IsLand)

@@ -38,7 +38,7 @@ namespace TORVAVIA.Battles
         public void Set(Unit unit)
         {
             this.Unit = unit;
-            this.Background.color = unit.Party == UnitParty.Party ? this.partyOutline : this.enemyOutline;
+            this.Background.color = unit.Party == PartyType.Friend ? this.partyOutline : this.enemyOutline;
             RefreshSprite();
             this.SetFocus(false);
         }

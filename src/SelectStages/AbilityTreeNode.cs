@@ -29,12 +29,12 @@ namespace TORVAVIA.SelectStages
 		[SerializeField] Sprite unlockedSprite;
 		[SerializeField] Sprite lockedSprite;
 
-		public AbilityTreeSheet.Node Node { get; private set; }
-		public AbilityTreeSheet.NodeState State { get; private set; }
+		public global::TORVAVIA.AbilityTreeSheet.Node Node { get; private set; }
+		public global::TORVAVIA.AbilityTreeSheet.NodeState State { get; private set; }
 		Action<AbilityTreeNode> onClickedCallback;
 		Action<AbilityTreeNode> onPointerEnteredCallback;
 
-		public void Show(AbilityTreeSheet.Node node, Action<AbilityTreeNode> onClickedCallback, Action<AbilityTreeNode> onPointerEnteredCallback)
+		public void Show(global::TORVAVIA.AbilityTreeSheet.Node node, Action<AbilityTreeNode> onClickedCallback, Action<AbilityTreeNode> onPointerEnteredCallback)
 		{
 			Node = node;
 			transform.localPosition = AbilityTreeSheet.GetNodePosition(node.Position);
@@ -56,25 +56,25 @@ namespace TORVAVIA.SelectStages
 		/// <summary>
 		/// Only NotUnlockable disables the button; both unlocked states look and act the same here.
 		/// </summary>
-		public void Set(AbilityTreeSheet.NodeState state)
+		public void Set(global::TORVAVIA.AbilityTreeSheet.NodeState state)
 		{
 			State = state;
-			if (state == AbilityTreeSheet.NodeState.NotUnlockable)
+			if (state == global::TORVAVIA.AbilityTreeSheet.NodeState.NotUnlockable)
 			{
 				Button.image.sprite = lockedSprite;
 				Button.interactable = false;
 			}
-			else if (state == AbilityTreeSheet.NodeState.Unlockable)
+			else if (state == global::TORVAVIA.AbilityTreeSheet.NodeState.Unlockable)
 			{
 				Button.image.sprite = lockedSprite;
 				Button.interactable = true;
 			}
-			else if (state == AbilityTreeSheet.NodeState.UnlockedAndLockable)
+			else if (state == global::TORVAVIA.AbilityTreeSheet.NodeState.UnlockedAndLockable)
 			{
 				Button.image.sprite = unlockedSprite;
 				Button.interactable = true;
 			}
-			else if (state == AbilityTreeSheet.NodeState.UnlockedAndNotLockable)
+			else if (state == global::TORVAVIA.AbilityTreeSheet.NodeState.UnlockedAndNotLockable)
 			{
 				Button.image.sprite = unlockedSprite;
 				Button.interactable = true;

@@ -96,7 +96,7 @@ namespace TORVAVIA.SelectStages
 
 		private void OnClickedNode(AbilityTreeNode node)
 		{
-			if (node.State == global::TORVAVIA.AbilityTreeSheet.NodeState.Locked)
+			if (node.State == global::TORVAVIA.AbilityTreeSheet.NodeState.UnlockedAndLockable)
 			{
 				UIResource.Instance.CreateNotice(Localization.Get("Script.CantLockAbilityInDemo"));
 				return;

@@ -1,6 +1,5 @@
 using System.Collections;
 using TORVAVIA.Battles;
-using TORVAVIA.Sounds;
 using UnityEngine;
 
 namespace TORVAVIA.SelectStages

@@ -34,7 +34,7 @@ namespace TORVAVIA.SelectStages
 			this.Show(this.type, this.callback, this.removeTargetArticle, this.condition);
 		}
 
-		public void Show<T>(Action<T> submittedCallback, T removeTargetArticle, Func<T, bool> condition) where T : Article
+		public void Show<T>(Action<T> submittedCallback, T removeTargetArticle = null, Func<T, bool> condition = null) where T : Article
 		{
 			this.Show(typeof(T), a => submittedCallback(a as T), removeTargetArticle, condition == null ? (Func<Article, bool>)null : a => condition(a as T));
 		}

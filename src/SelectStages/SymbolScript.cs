@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using TORVAVIA.Adventures;
 using TORVAVIA.Battles;
-using TORVAVIA.Sounds;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,0 +1,335 @@
+// Stand-in for UnityEngine's Quaternion: a rotation value with Unity's Euler order (Z, then X, then Y) and operators.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Quaternion : IEquatable<Quaternion>
+	{
+		public const float kEpsilon = 1E-06f;
+
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public Vector3 eulerAngles
+		{
+			get { return ToEuler(this); }
+			set { this = Euler(value); }
+		}
+
+		public Quaternion normalized { get { return Normalize(this); } }
+
+		public void Set(float newX, float newY, float newZ, float newW)
+		{
+			x = newX;
+			y = newY;
+			z = newZ;
+			w = newW;
+		}
+
+		public static Quaternion Normalize(Quaternion q)
+		{
+			float mag = (float)Math.Sqrt(Dot(q, q));
+			if (mag < Mathf.Epsilon)
+			{
+				return identity;
+			}
+			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+		}
+
+		public static float Dot(Quaternion a, Quaternion b)
+		{
+			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		}
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			double hx = x * Math.PI / 360.0;
+			double hy = y * Math.PI / 360.0;
+			double hz = z * Math.PI / 360.0;
+			Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
+			Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
+			Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
+			return qy * qx * qz;
+		}
+
+		public static Quaternion Euler(Vector3 euler)
+		{
+			return Euler(euler.x, euler.y, euler.z);
+		}
+
+		static Vector3 ToEuler(Quaternion q)
+		{
+			q = Normalize(q);
+			double m12 = 2.0 * (q.y * q.z - q.w * q.x);
+			double ex;
+			double ey;
+			double ez;
+			if (m12 < -0.999999)
+			{
+				ex = Math.PI / 2.0;
+				ey = Math.Atan2(-2.0 * (q.x * q.z - q.w * q.y), 1.0 - 2.0 * (q.y * q.y + q.z * q.z));
+				ez = 0.0;
+			}
+			else if (m12 > 0.999999)
+			{
+				ex = -Math.PI / 2.0;
+				ey = Math.Atan2(-2.0 * (q.x * q.z - q.w * q.y), 1.0 - 2.0 * (q.y * q.y + q.z * q.z));
+				ez = 0.0;
+			}
+			else
+			{
+				ex = Math.Asin(-m12);
+				ey = Math.Atan2(2.0 * (q.x * q.z + q.w * q.y), 1.0 - 2.0 * (q.x * q.x + q.y * q.y));
+				ez = Math.Atan2(2.0 * (q.x * q.y + q.w * q.z), 1.0 - 2.0 * (q.x * q.x + q.z * q.z));
+			}
+			return new Vector3(NormalizeAngle(ex), NormalizeAngle(ey), NormalizeAngle(ez));
+		}
+
+		static float NormalizeAngle(double radians)
+		{
+			double degrees = radians * 180.0 / Math.PI;
+			degrees %= 360.0;
+			if (degrees < 0.0)
+			{
+				degrees += 360.0;
+			}
+			float result = (float)degrees;
+			return result >= 360f ? 0f : result;
+		}
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 n = axis.normalized;
+			if (n.sqrMagnitude < Mathf.Epsilon)
+			{
+				return identity;
+			}
+			double half = angle * Math.PI / 360.0;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+		}
+
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			Quaternion q = Normalize(this);
+			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
+			float s = (float)Math.Sqrt(1.0 - q.w * q.w);
+			axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
+		}
+
+		public static Quaternion Inverse(Quaternion rotation)
+		{
+			float n = Dot(rotation, rotation);
+			if (n < Mathf.Epsilon)
+			{
+				return identity;
+			}
+			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward)
+		{
+			return LookRotation(forward, Vector3.up);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			Vector3 f = forward.normalized;
+			if (f.sqrMagnitude < Mathf.Epsilon)
+			{
+				return identity;
+			}
+			Vector3 r = Vector3.Cross(upwards, f);
+			if (r.sqrMagnitude < 1E-12f)
+			{
+				// up and forward are parallel: rotate from the z axis onto forward
+				return FromToRotation(Vector3.forward, f);
+			}
+			r = r.normalized;
+			Vector3 u = Vector3.Cross(f, r);
+			return FromBasis(r, u, f);
+		}
+
+		// rotation whose matrix has the columns right, up, forward
+		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
+		{
+			float m00 = r.x, m10 = r.y, m20 = r.z;
+			float m01 = u.x, m11 = u.y, m21 = u.z;
+			float m02 = f.x, m12 = f.y, m22 = f.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if (trace > 0f)
+			{
+				float s = (float)Math.Sqrt(trace + 1.0) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = (float)Math.Sqrt(1.0 + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = (float)Math.Sqrt(1.0 + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = (float)Math.Sqrt(1.0 + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return Normalize(q);
+		}
+
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			Vector3 a = fromDirection.normalized;
+			Vector3 b = toDirection.normalized;
+			float d = Vector3.Dot(a, b);
+			if (d > 0.999999f)
+			{
+				return identity;
+			}
+			if (d < -0.999999f)
+			{
+				Vector3 axis = Vector3.Cross(Vector3.right, a);
+				if (axis.sqrMagnitude < 1E-06f)
+				{
+					axis = Vector3.Cross(Vector3.up, a);
+				}
+				return AngleAxis(180f, axis);
+			}
+			Vector3 c = Vector3.Cross(a, b);
+			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
+		}
+
+		public static float Angle(Quaternion a, Quaternion b)
+		{
+			float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
+			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+		}
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+		{
+			return LerpUnclamped(a, b, Mathf.Clamp01(t));
+		}
+
+		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			if (Dot(a, b) < 0f)
+			{
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			}
+			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
+		}
+
+		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			a = Normalize(a);
+			b = Normalize(b);
+			float d = Dot(a, b);
+			if (d < 0f)
+			{
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+				d = -d;
+			}
+			if (d > 0.9995f)
+			{
+				return LerpUnclamped(a, b, t);
+			}
+			double theta = Math.Acos(d);
+			double sinTheta = Math.Sin(theta);
+			float wa = (float)(Math.Sin((1.0 - t) * theta) / sinTheta);
+			float wb = (float)(Math.Sin(t * theta) / sinTheta);
+			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+		}
+
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			if (angle == 0f)
+			{
+				return to;
+			}
+			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+		}
+
+		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
+		{
+			return new Quaternion(
+				lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
+				lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
+				lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
+				lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+		}
+
+		public static Vector3 operator *(Quaternion rotation, Vector3 point)
+		{
+			float x2 = rotation.x * 2f;
+			float y2 = rotation.y * 2f;
+			float z2 = rotation.z * 2f;
+			float xx = rotation.x * x2;
+			float yy = rotation.y * y2;
+			float zz = rotation.z * z2;
+			float xy = rotation.x * y2;
+			float xz = rotation.x * z2;
+			float yz = rotation.y * z2;
+			float wx = rotation.w * x2;
+			float wy = rotation.w * y2;
+			float wz = rotation.w * z2;
+			return new Vector3(
+				(1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
+				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
+				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
+		}
+
+		public static bool operator ==(Quaternion lhs, Quaternion rhs)
+		{
+			return Dot(lhs, rhs) > 1f - kEpsilon;
+		}
+
+		public static bool operator !=(Quaternion lhs, Quaternion rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Quaternion && Equals((Quaternion)other);
+		}
+
+		public bool Equals(Quaternion other)
+		{
+			return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+}
