@@ -23,7 +23,7 @@ namespace Tests
 		public void Dispose()
 		{
 			EngineLoop.Reset();
-			Directory.Delete(dataPath, true);
+			if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 		}
 
 		/// <summary>

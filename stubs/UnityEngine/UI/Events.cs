@@ -269,3 +269,17 @@ namespace UnityEngine.Events
 		}
 	}
 }
+
+namespace UnityEditor.Events
+{
+	using UnityEngine.Events;
+
+	// Stand-in for the editor's UnityEventTools: what a scene file holds as an event's saved call, the host's scene builders add this way.
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEventBase unityEvent, UnityAction call)
+		{
+			unityEvent.AddPersistentCall(call.Target as UnityEngine.Object, call.Method, null);
+		}
+	}
+}
