@@ -86,7 +86,9 @@ namespace Host
 				case "click":
 				{
 					var target = Find(words[1]);
-					if (target != pointed) Point(target, ScreenPosition(target));
+					// "click PATH X Y" clicks at that screen position (a spot on the battle field's screen).
+					if (words.Length == 4) Point(target, new Vector3(float.Parse(words[2]), float.Parse(words[3])));
+					else if (target != pointed) Point(target, ScreenPosition(target));
 					PointerInput.Down(target, Input.mousePosition);
 					PointerInput.Up(target, Input.mousePosition);
 					PointerInput.Click(target, Input.mousePosition);
@@ -125,7 +127,8 @@ namespace Host
 		{
 			if (pointed && pointed != target) PointerInput.Exit(pointed);
 			Input.mousePosition = position;
-			Physics.PointedObject = target;
+			// A UI object over the world (a drag area) leaves the world object under the pointer as it was.
+			if (!target || !target.GetComponentInParent<Canvas>()) Physics.PointedObject = target;
 			if (target && pointed != target) PointerInput.Enter(target);
 			pointed = target;
 		}
@@ -162,7 +165,9 @@ namespace Host
 			while (queue.Count > 0)
 			{
 				var transform = queue.Dequeue();
-				if (transform.name == path) return transform.gameObject;
+				// An object is found by its name or by the text it shows (items of a list share their name).
+				var label = transform.GetComponent<Text>();
+				if (transform.name == path || label && label.text == path) return transform.gameObject;
 				foreach (Transform child in transform)
 				{
 					if (child.gameObject.activeSelf) queue.Enqueue(child);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,16 +16,36 @@ namespace Tests
 	{
 		protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+		/// <summary>
+		/// What the game logs (Debug.Log..., the exceptions it catches) during the test.
+		/// </summary>
+		protected readonly StringWriter log = new StringWriter();
+		readonly TextWriter standardError = Console.Error;
+
 		protected GameTest()
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-			EngineLoop.Reset();
+			Console.SetError(log);
+			Restart();
 		}
 
 		public void Dispose()
 		{
 			EngineLoop.Reset();
+			Console.SetError(standardError);
 			if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		}
+
+		/// <summary>
+		/// As a new run of the program: a clean engine, prefs read again from the file, and none of the save
+		/// slots, the config or the loaded UIResource that the game keeps in memory.
+		/// </summary>
+		protected void Restart()
+		{
+			EngineLoop.Reset();
+			((IDictionary)typeof(TORVAVIA.SaveData).GetField("caches", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			TORVAVIA.SystemData.Config = null;
+			typeof(TORVAVIA.UIResource).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>

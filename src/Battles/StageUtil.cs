@@ -36,7 +36,7 @@ namespace TORVAVIA.Battles {
 		}
 
 		public static Vector3 GetCellPosition(int x, int y) {
-			if (x >= 0 && y >= 0 && x < Battle.Instance.BattleField.Width && y < Battle.Instance.BattleField.Height) {
+			if (Battle.Instance != null && x >= 0 && y >= 0 && x < Battle.Instance.BattleField.Width && y < Battle.Instance.BattleField.Height) {
 				return GetCellPosition(x, y, Battle.Instance.BattleField.Cells[x, y].HalfUp);
 			} else {
 				return GetCellPosition(x, y, false);

@@ -47,7 +47,7 @@ namespace TORVAVIA.SelectStages {
                 // Non-equipment passes null text.
                 var ghosts = new List<Ghost> { GameData.Instance.Summoner }.Concat(GameData.Instance.BattleSlaves);
                 var list = ghosts
-                    .Where(a => equip.IsUser(a.Shell))
+                    .Where(a => a != null && equip.IsUser(a.Shell))
                     .Select(a => Localization.Get(a.Name))
                     .ToArray();
 

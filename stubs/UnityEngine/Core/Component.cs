@@ -163,7 +163,9 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Coroutine.Start(this, routine, methodName);
+			// Unity gives null for a routine that ended without waiting.
+			var coroutine = Coroutine.Start(this, routine, methodName);
+			return coroutine.done ? null : coroutine;
 		}
 
 		public void StopCoroutine(Coroutine routine)

@@ -135,7 +135,8 @@ namespace UnityEngine
 			}
 			foreach (var behaviour in behaviours)
 			{
-				behaviour.destroyed = true;
+				// A prefab template (no scene) is an asset: one that a static still holds stays usable, as assets do.
+				if (behaviour.m_GameObject.sceneData != null) behaviour.destroyed = true;
 			}
 			Resources.ClearCache();
 			SceneManager.Reset();
