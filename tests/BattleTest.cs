@@ -235,6 +235,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AWonBattlesRewardsReachTheMapAndASave()
+		{
+			StartBattle(false);
+			Begin();
+			Run("click SystemMenu", "click Auto", "click SubmitButton");
+			for (var i = 0; i < 600 && SceneManager.GetSceneByName("Battle").isLoaded; i++)
+			{
+				if (Run("wait 2").Contains("Over [button]")) Run("click Over");
+			}
+			Assert.False(SceneManager.GetSceneByName("Battle").isLoaded);
+			var money = GameData.Instance.Money;
+			Assert.True(money > 1000);
+			Assert.Contains(ChapterType.Stage2_1_1, GameData.Instance.ClearedChapters);
+			Run("click MenuButton", "click Save", "click SaveDataViewItem(Clone)", "click SubmitButton", "wait 1");
+			Restart();
+			GameData.Create(SaveData.Load(0));
+			Assert.Equal(money, GameData.Instance.Money);
+		}
+
+		[Fact]
 		public void TheFieldPansByDragAndScrollAndTheCursorShowsTheUnitUnderIt()
 		{
 			StartBattle(false);

@@ -62,5 +62,15 @@ namespace Tests
 			EngineLoop.Step();
 			Assert.False(go.GetComponent<Tween>());
 		}
+
+		[Fact]
+		public void EnemyGearTakesTheSureArticleThenDrawsTheRestWithoutRepeats()
+		{
+			Random.InitState(1);
+			var drawn = Enumerable.Range(0, 20).Select(a => ShellType.アーチャーE2.Load().ChoiceEquipmentsAtEnemy().Select(b => b.name).ToList()).ToList();
+			Assert.All(drawn, a => Assert.Equal(2, a.Count));
+			Assert.All(drawn, a => Assert.Equal("狩人の弓", a[0]));
+			Assert.Equal(new[] { "マント", "革手袋" }, drawn.Select(a => a[1]).Distinct().OrderBy(a => a));
+		}
 	}
 }
