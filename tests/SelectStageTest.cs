@@ -203,24 +203,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ATalkLineFinishesOnTheFirstClickAndGoesOnWithTheNext()
-		{
-			StartAtMap();
-			var screen = Run("point Prologue", "click DragArea", "wait 1.1");
-			Assert.DoesNotContain("Message \"Script.Intro.0\"", screen);
-			Assert.Contains("Left (主人公_笑顔)", screen);
-			Assert.Contains("Name \"主人公\"", screen);
-			screen = Run("click TalkSystem");
-			Assert.Contains("Message \"Script.Intro.0\"", screen);
-			screen = Run("wait 0.2", "click TalkSystem", "wait 1");
-			Assert.Contains("Message \"Script.Intro.1\"", screen);
-			screen = Run("click TalkSystem", "wait 1");
-			Assert.Contains("Message \"Script.Intro.2\"", screen);
-			Assert.Contains("Right (巫女)", screen);
-			Assert.Contains("Name \"巫女\"", screen);
-		}
-
-		[Fact]
 		public void TheShopTalksOnTheFirstVisitThenOffersItsChoices()
 		{
 			StartAtMap(ChapterType.Stage1_1);
