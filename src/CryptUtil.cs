@@ -3,8 +3,8 @@ using System;
 namespace TORVAVIA
 {
 	/// <summary>
-	/// The trial data is encrypted, and this build has no decoder for it (DEVELOPERS.md: no
-	/// working decoder is written and no plain data is put in its place).
+	/// The trial data is encrypted, and this build has no decoder for it: by the project's rules no
+	/// working decoder is written and no plain data is put in its place.
 	/// </summary>
 	public static class CryptUtil
 	{

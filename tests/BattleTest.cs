@@ -32,7 +32,7 @@ namespace Tests
 			var gameData = new Dictionary<string, object>
 			{
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() }, { "clearedChapters", cleared },
-				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚"),
+				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚", "ヒール"),
 					Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃") } },
 				{ "partyGhosts", new List<object> { SummonerId, WarriorId, ArcherId } },
 				{ "summoner", SummonerId },
@@ -173,6 +173,18 @@ namespace Tests
 			Assert.Equal(damage, UnitAt(9, 1).DamageCount);
 			Assert.Contains("Ability.射撃", Battle.Log.GetText());
 			Assert.Equal("Unit.サモナー", Acting);
+		}
+
+		[Fact]
+		public void AHealWarnsOfAnEnemyAndOfA0PercentHitOnADownedFriend()
+		{
+			StartBattle(false);
+			Begin();
+			Run("click Ability.待機", "wait 3", "click Ability.ヒール");
+			Assert.Contains("Battle.SelectAbility.SelectTarget.SupprtEnemyWarning", Run("click Field " + Cell(9, 1)));
+			Run("click CancelButton");
+			UnitAt(5, 1).SetLPZero();
+			Assert.Contains("Battle.SelectAbility.SelectTarget.0PercentWarning", Run("click Field " + Cell(5, 1)));
 		}
 
 		[Fact]

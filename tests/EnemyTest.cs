@@ -211,6 +211,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AHitHobgoblinHealsItselfByItsReaction()
+		{
+			Begin();
+			var hobgoblin = Find(ShellType.ホブゴブリン);
+			var archer = Find(ShellType.アーチャーA);
+			for (CommandTurnOf(ShellType.アーチャーA); Math.Abs(hobgoblin.position.x - archer.position.x) > 4; CommandTurnOf(ShellType.アーチャーA))
+			{
+				Run("wait 1", "click Wait");
+			}
+			Run("wait 1", "click Ability.射撃");
+			Run("click Field " + Cell(hobgoblin.position.x, hobgoblin.position.y), "wait 5");
+			var reaction = (EngageAbility)Ability.Load("自己回復");
+			var heal = EngageExpectation.Create(new UnitAttackStatus(hobgoblin, reaction), new List<Unit> { hobgoblin }).builders[hobgoblin].MinValue;
+			var lines = Battle.Log.GetText().Split('\n');
+			var index = Array.FindIndex(lines, a => a.StartsWith("Unit.ホブゴブリンの") && a.Contains(">Ability.自己回復<"));
+			Assert.True(index > 0);
+			Assert.Equal("    Unit.ホブゴブリンは " + heal + " 回復", lines[index + 1]);
+		}
+
+		[Fact]
 		public void AUnitThatWaitsOnAFireCellLosesAFifthOfItsHP()
 		{
 			Begin();
