@@ -59,16 +59,6 @@ namespace Tests
 			Run("click Notice(Clone)");
 		}
 
-		static Dictionary<string, object> Ghost(string id, ShellType shell, int level, string job, params string[] abilities)
-		{
-			return new Dictionary<string, object>
-			{
-				{ "id", id }, { "shell", (int)shell }, { "level", level }, { "job", job }, { "name", null }, { "experience", 0 },
-				{ "unlockAbilityPoints", new Dictionary<string, object>() }, { "statusUppedCounts", new Dictionary<string, object>() },
-				{ "abilityLevelUppedCounts", abilities.ToDictionary(a => a, a => (object)0) }, { "equipArticles", new List<object> { null, null, null } },
-			};
-		}
-
 		/// <summary>
 		/// Runs frames until the condition holds, passing each friend's command turn with its Wait button.
 		/// </summary>

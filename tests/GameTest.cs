@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using TORVAVIA;
 using UnityEngine;
 using Xunit;
 
@@ -64,6 +67,19 @@ namespace Tests
 		{
 			foreach (var line in lines) Host.Program.Run(line);
 			return Host.Program.Screen();
+		}
+
+		/// <summary>
+		/// A ghost as a save's JSON holds it, with the abilities it has unlocked.
+		/// </summary>
+		protected static Dictionary<string, object> Ghost(string id, ShellType shell, int level, string job, params string[] abilities)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "id", id }, { "shell", (int)shell }, { "level", level }, { "job", job }, { "name", null }, { "experience", 0 },
+				{ "unlockAbilityPoints", new Dictionary<string, object>() }, { "statusUppedCounts", new Dictionary<string, object>() },
+				{ "abilityLevelUppedCounts", abilities.ToDictionary(a => a, a => (object)0) }, { "equipArticles", new List<object> { null, null, null } },
+			};
 		}
 	}
 }
