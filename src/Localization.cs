@@ -1,5 +1,3 @@
-using System;
-
 namespace TORVAVIA
 {
 	/// <summary>
@@ -11,11 +9,6 @@ namespace TORVAVIA
 		/// "jpn" or "eng"; Config.Apply sets it.
 		/// </summary>
 		public static string CurrentLanguage { get; set; } = "jpn";
-
-		/// <summary>
-		/// Raised by ForceRefresh, for views that hold texts by key.
-		/// </summary>
-		public static event Action Refreshed;
 
 		/// <summary>
 		/// The text for the key (the key itself when there is none), with each placeholder of the
@@ -32,12 +25,11 @@ namespace TORVAVIA
 		}
 
 		/// <summary>
-		/// Texts set from code are read again when their views refresh; this tells the views that
-		/// hold texts by key to apply the current language now.
+		/// Views read their texts through Get when they show, so a change of language takes effect
+		/// the next time each one shows; no view in this build holds texts to be refreshed at once.
 		/// </summary>
 		public static void ForceRefresh()
 		{
-			if (Refreshed != null) Refreshed();
 		}
 	}
 }
