@@ -55,7 +55,9 @@ namespace Tests
 		public void ALineTypesOutAndAClickFinishesItBeforeTheNextShowsItsSpeaker()
 		{
 			StartStage2_2();
-			var screen = Run("click TalkSystem", "wait 0.1");
+			// The talker may come from the weak cache at once or load over a frame or two, so the line is read
+			// when it has typed past its start whichever way, and before its end.
+			var screen = Run("click TalkSystem", "wait 0.13");
 			Assert.Contains("Message \"Script.Ad", screen);
 			Assert.DoesNotContain("Message \"Script.Adventure.1\"", screen);
 			Assert.Contains("Name \"巫女\"", screen);
