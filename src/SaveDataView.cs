@@ -92,7 +92,7 @@ namespace TORVAVIA
 					}
 					else
 					{
-						itemView.Button.onClick.AddListener(() => onSubmitted(slot, saveData));
+						itemView.Button.onClick.AddListener(() => onSubmitted(slot, SaveData.Load(slot)));
 					}
 				}
 				else

@@ -98,6 +98,39 @@ namespace Tests
 			Assert.Equal(1, GameData.Instance.SavedCount);
 		}
 
+		static Transform SaveSlots(string path)
+		{
+			return Host.Program.Find(path + "/SaveDataView/Slots/Content").transform;
+		}
+
+		[Fact]
+		public void TheSaveListClosesByItsBackKeyAndShowsItsSlotsOnceWhenOpenedAgain()
+		{
+			SaveGame();
+			StartAtLoadList();
+			Assert.DoesNotContain("SaveDataViewItem", Run("key Cancel", "wait 0.1"));
+			Run("click Load", "wait 0.1");
+			Assert.Equal(26, SaveSlots("Title/Canvas").childCount);
+			Run("click SaveDataViewItem(Clone)", "wait 2");
+			var screen = Run("click MenuButton", "click Save", "key Cancel", "wait 0.1");
+			Assert.Contains("Save [button]", screen);
+			Assert.DoesNotContain("SaveDataViewItem", screen);
+			Run("click Save");
+			Assert.Equal(26, SaveSlots("SelectStage/UICanvas/Menu").childCount);
+		}
+
+		[Fact]
+		public void ASlotSavedInTheOpenListAsksBeforeItIsOverwritten()
+		{
+			StartAtMap();
+			Run("click MenuButton", "click Save");
+			var slot1 = SaveSlots("SelectStage/UICanvas/Menu").GetChild(1).gameObject;
+			UnityEngine.EventSystems.PointerInput.Click(slot1, Vector2.zero);
+			Assert.DoesNotContain("ConfirmDialog", Run("screen"));
+			UnityEngine.EventSystems.PointerInput.Click(slot1, Vector2.zero);
+			Assert.Contains("ConfirmDialog", Run("screen"));
+		}
+
 		[Fact]
 		public void TitleButtonReturnsToTheTitleAfterConfirming()
 		{

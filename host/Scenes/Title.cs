@@ -27,12 +27,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The save slots' list, hidden until it is shown in save or load mode.
+		/// The save slots' list, hidden until it is shown in save or load mode, with the button that hides it again.
 		/// </summary>
 		static SaveDataView SaveDataView(Transform parent)
 		{
 			var go = Node("SaveDataView", parent);
 			go.SetActive(false);
+			Add<BackKeyButton>(Button("Close", go.transform, () => go.SetActive(false)).gameObject);
 			var scrollRect = Add<ScrollRect>(Node("Slots", go.transform));
 			scrollRect.content = Add<RectTransform>(Node("Content", scrollRect.transform));
 			return Add<SaveDataView>(go, "caption", Label("Caption", go.transform), "scrollRect", scrollRect,
