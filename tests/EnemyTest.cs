@@ -11,21 +11,18 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The boss stage (Stages/BossBattle) started from the title as a map point starts it, with a saved party of the base
-	/// data (summoner, warrior, archer) whose summoner holds 召喚 and ホーリー.
+	/// The boss stage (Stages/BossBattle) started from its map point 2-3, with a saved party of the base data (summoner,
+	/// warrior, archer) whose summoner holds 召喚 and ホーリー.
 	/// </summary>
 	public abstract class BossBattleTest : GameTest
 	{
-		const int Slot = 7;
 		static readonly string SummonerId = Guid.NewGuid().ToString();
 		static readonly string WarriorId = Guid.NewGuid().ToString();
 		static readonly string ArcherId = Guid.NewGuid().ToString();
 
-		protected BattleResultType? result;
-
 		/// <summary>
-		/// Loads a saved party at level 5, goes to the title and starts the boss stage from it, then runs the battle's
-		/// opening.
+		/// Loads a saved party at level 5 that has cleared 2-1 from the title, picks the point 2-3 on the map, then runs
+		/// the battle's opening.
 		/// </summary>
 		protected void StartBattle()
 		{
@@ -33,19 +30,17 @@ namespace Tests
 			var gameData = new Dictionary<string, object>
 			{
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() },
+				{ "clearedChapters", new List<object> { (int)ChapterType.Stage1_1, (int)ChapterType.Stage2_1 } },
 				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, level, "サモナー", "召喚", "ホーリー"),
 					Ghost(WarriorId, ShellType.ウォリアーA, level, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, level, "アーチャー", "狙撃") } },
 				{ "partyGhosts", new List<object> { SummonerId, WarriorId, ArcherId } },
 				{ "summoner", SummonerId },
 				{ "slaves", new List<object> { WarriorId, ArcherId, null, null, null } },
 			};
-			FileUtil.SaveJson(Slot + ".dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) } });
+			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
+				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
 			Start("Main", 3);
-			Run("click Screen", "wait 2");
-			GameData.Create(SaveData.Load(Slot));
-			var title = SceneManager.GetSceneByName("Title").GetRootGameObjects()[0];
-			TaskManager.Instance.StartCoroutine(BattleUtil.StartBattleCoroutine(title, Resources.Load<GameObject>("Stages/BossBattle"), false, 0,
-				(a, context) => result = a));
+			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2", "point Stage2_3", "click DragArea", "click Submit");
 			EngineLoop.RunSeconds(20);
 		}
 
@@ -360,8 +355,7 @@ namespace Tests
 			Assert.Equal(1300, GameData.Instance.Money);
 			Assert.Contains("300G", Run("wait 3", "click Over", "wait 1"));
 			Run("click ClearRewardView(Clone)");
-			RunUntil(() => result != null, 30, false);
-			Assert.Equal(BattleResultType.Win, result);
+			RunUntil(() => GameData.Instance.ClearedChapters.Contains(ChapterType.Stage2_3), 30, false);
 		}
 
 		[Fact]
@@ -378,13 +372,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AutoModePlaysTheFriendsUntilTheBattleEnds()
+		public void AutoModePlaysTheFriendsUntilTheBossFallsAndThePointIsCleared()
 		{
 			Begin();
 			CommandTurnOf(ShellType.アーチャーA);
 			Run("wait 1", "click SystemMenu", "click Auto", "click SubmitButton");
 			// The player still reads the talks, the tips and the ending.
-			for (var t = 0; result == null; t++)
+			for (var t = 0; SceneManager.GetSceneByName("Battle").isLoaded; t++)
 			{
 				Assert.True(t < 1800, "timed out");
 				var screen = Run("wait 0.5");
@@ -393,6 +387,7 @@ namespace Tests
 					if (screen.Contains(name + " [button]")) Run("click " + name);
 				}
 			}
+			Assert.Contains(ChapterType.Stage2_3, GameData.Instance.ClearedChapters);
 		}
 	}
 }

@@ -44,6 +44,7 @@ namespace Host
 			Set(stage2_2.GetComponent<DefaultEvent>(), "beforeDemoPrefabs", new[] { Referer("Adventures/Demo") });
 			var stage2_3 = Location(map, "Stage2_3", 12, -2, ShellType.ウォリアーE3, null, "2-3", "SelectStage.Stage2_3.Title", "SelectStage.Stage2_3.Description");
 			StoryEvent(stage2_3, ChapterType.Stage2_3);
+			Set(stage2_3.GetComponent<DefaultEvent>(), "stagePrefab", Referer("Stages/BossBattle"));
 			Add<DefaultSymbolSelectability>(stage2_2.gameObject);
 			Add<AlternativeSymbolSelectability>(stage2_2.gameObject, "otherSymbol", stage2_3.Symbol);
 			Add<DefaultSymbolSelectability>(stage2_3.gameObject);
