@@ -101,6 +101,29 @@ namespace Tests
 			Assert.Contains("Escape [button off]", Run("click SystemMenu"));
 		}
 
+		/// <summary>
+		/// Plays the story battle 2-1 through its opening talk, fells the pirate (its goal) on the first command turn and
+		/// waits: the next turn's cycle speaks the pirate's line.
+		/// </summary>
+		string FellThePirate()
+		{
+			StartBattle(true, 6);
+			for (var i = 0; i < 8; i++) Run("wait 1", "click TalkSystem");
+			Run("wait 8");
+			Begin();
+			var pirate = Battle.FindUnit(ShellType.パイレーツ3);
+			pirate.ExecuteDamage(pirate.HP);
+			return Run("click Ability.待機", "wait 3");
+		}
+
+		[Fact]
+		public void FellingThePirateWinsTheStoryBattleAfterItsLine()
+		{
+			Assert.Contains("Message \"Script.Battle.Defeat.0\"", FellThePirate());
+			Assert.Contains("Over [button]", Run("click TalkSystem", "wait 3"));
+			Assert.Contains("Article.氷の剣", Run("click Over", "wait 1"));
+		}
+
 		[Fact]
 		public void TheFastestUnitActsFirstAndTheQueueShowsWhoActsNext()
 		{

@@ -26,7 +26,8 @@ namespace TORVAVIA.SeelctStages
                 yield return Talk(1, TalkerType.ライバル_うんざり, Localization.Get("Script.Battle.Defeat.0"));
 
                 HideTalkSystem();
-                Finished = true;
+                Battle.Instance.Finish(true);
+                while (true) yield return null;
             }
         }
     }
