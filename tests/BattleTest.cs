@@ -125,6 +125,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AWonStoryBattlesDemoPlaysOnlyItsScriptWithoutUIThenGoesToTheTitle()
+		{
+			FellThePirate();
+			var screen = Run("click TalkSystem", "wait 3", "click Over", "wait 1", "click ClearRewardView(Clone)", "wait 3");
+			Assert.Contains("Message \"Script.Battle.After.0\"", screen);
+			Assert.Contains("Sprite (宿屋娘)", screen);
+			Assert.DoesNotContain("SystemUI", screen);
+			Assert.DoesNotContain("UnitQueueWindow", screen);
+			for (var i = 0; i < 20 && !SceneManager.GetSceneByName("Title").isLoaded; i++)
+			{
+				if (Run("wait 1").Contains("TalkSystem")) Run("click TalkSystem");
+			}
+			Assert.True(SceneManager.GetSceneByName("Title").isLoaded);
+		}
+
+		[Fact]
 		public void TheFastestUnitActsFirstAndTheQueueShowsWhoActsNext()
 		{
 			StartBattle(false);

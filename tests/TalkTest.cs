@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using TORVAVIA;
-using TORVAVIA.Battles;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -10,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Talk scenes, the demo battle, the simulator, the map viewer and the set-name view.
+	/// Talk scenes, the simulator, the map viewer and the set-name view.
 	/// </summary>
 	public class TalkTest : GameTest
 	{
@@ -65,27 +64,6 @@ namespace Tests
 			screen = Run("click TalkSystem");
 			Assert.Contains("Message \"Script.Adventure.1\"", screen);
 			Assert.True(SceneManager.GetSceneByName("Adventure").isLoaded);
-		}
-
-		[Fact]
-		public void ADemoBattlePlaysOnlyItsScriptWithoutUIThenWins()
-		{
-			SaveGame();
-			Start("Main", 4);
-			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2");
-			BattleResultType? result = null;
-			TaskManager.Instance.StartCoroutine(BattleUtil.StartBattleCoroutine(SelectStage.Instance.gameObject,
-				Resources.Load<GameObject>("Stages/Stage2_1AfterDemo"), false, 0, (a, context) => result = a));
-			var screen = Run("wait 3");
-			Assert.Contains("Message \"Script.Battle.After.0\"", screen);
-			Assert.Contains("Sprite (宿屋娘)", screen);
-			Assert.DoesNotContain("SystemUI", screen);
-			for (var i = 0; i < 20 && result == null; i++)
-			{
-				if (Run("wait 1").Contains("TalkSystem")) Run("click TalkSystem");
-			}
-			Assert.Equal(BattleResultType.Win, result);
-			Assert.True(SelectStage.Instance.gameObject.activeSelf);
 		}
 
 		[Fact]

@@ -77,9 +77,8 @@ namespace Host
 			var overView = Add<Over>(over, "spriteStudioManager", manager,
 				"winAnimationPrefab", Referer("Battle/Win"), "loseAnimationPrefab", Referer("Battle/Lose"));
 			Add<Button>(over).onClick.AddListener(overView.OnClicked);
-			// The start scripts talk and deploy units while the system UI is hidden: the turn queue finds its slots then.
 			var overlay = Canvas("OverlayUI", go.transform, 20).transform;
-			return Add<BattleUI>(go, "unitSummaryWindow", UnitSummaryWindow(ui), "unitQueueWindow", UnitQueueWindow(overlay),
+			return Add<BattleUI>(go, "unitSummaryWindow", UnitSummaryWindow(ui), "unitQueueWindow", UnitQueueWindow(ui),
 				"selectAbilityWindow", SelectAbility(ui), "over", overView, "systemUI", systemUI, "worldUI", worldUI,
 				"unitTextPrefab", Load<GameObject>("Views/Battle/UnitText"), "lifeGaugePrefab", Load<GameObject>("Views/Battle/LifeGauge"),
 				"autoModeLabel", autoMode, "battleFieldClickEvent", fieldClick,

@@ -11,7 +11,7 @@ namespace TORVAVIA.Battles
         UnitQueueItem[] unitQueue;
         UnitQueueItem[] UnitQueue
         {
-            get { return this.unitQueue ?? (this.unitQueue = GetComponentsInChildren<UnitQueueItem>().Reverse().ToArray()); }
+            get { return this.unitQueue ?? (this.unitQueue = GetComponentsInChildren<UnitQueueItem>(true).Reverse().ToArray()); }
         }
 
         Vector3[] itemPositions;
