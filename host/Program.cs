@@ -219,6 +219,7 @@ namespace Host
 				else if (component is Image && ((Image)component).sprite) parts.Add("(" + ((Image)component).sprite.name + ")");
 				else if (component is SpriteRenderer && ((SpriteRenderer)component).sprite) parts.Add("(" + ((SpriteRenderer)component).sprite.name + ")");
 				else if (component is Renderer && ((Renderer)component).enabled && !(component is SpriteRenderer)) parts.Add("(" + component.GetType().Name + ")");
+				else if (component is AudioSource && ((AudioSource)component).isPlaying) parts.Add("(playing " + ((AudioSource)component).clip.name + ")");
 			}
 			return parts.Count == 0 ? null : " " + string.Join(" ", parts);
 		}

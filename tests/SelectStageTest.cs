@@ -81,6 +81,7 @@ namespace Tests
 			Assert.Equal(2, GameData.Instance.PartyGhosts.Count);
 			Assert.Contains(ChapterType.Stage1_1, GameData.Instance.ClearedChapters);
 			Assert.Contains("Money \"1200G\"", map);
+			Assert.Contains("MusicManager (playing Track1)", map);
 		}
 
 		[Fact]
@@ -212,6 +213,7 @@ namespace Tests
 			Assert.True(GameData.Instance.FlagManager.FirstShopIsDone);
 			Assert.Contains("SelectDialogButton(Clone) [button]", screen);
 			Assert.Contains("\"Shop.BuyButton\"", screen);
+			Assert.Contains("MusicManager (playing Track2)", screen);
 		}
 
 		[Fact]

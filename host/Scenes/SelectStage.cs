@@ -30,7 +30,7 @@ namespace Host
 				"stagePrefab", Referer("Stages/FreeBattle"), "afterDemoPrefabs", new PrefabReferer[0]);
 			Add<DefaultSymbolSelectability>(stage1_1.gameObject);
 			var shop = Location(map, "Shop", 4, 4, ShellType.アーチャーA, null, "", "SelectStage.Shop.Title", "SelectStage.Shop.Description");
-			Add<ShopEvent>(shop.gameObject, "chapterType", ChapterType.Shop);
+			Add<ShopEvent>(shop.gameObject, "chapterType", ChapterType.Shop, "bgm", Load<Music>("Music/Track2"));
 			Add<ShopSymbolSelectability>(shop.gameObject);
 			var stage2_1 = Location(map, "Stage2_1", 8, 0, ShellType.アーチャーE, null, "2-1", "SelectStage.Stage2_1.Title", "SelectStage.Stage2_1.Description");
 			StoryEvent(stage2_1, ChapterType.Stage2_1);
@@ -76,7 +76,7 @@ namespace Host
 			var selectStage = Add<SelectStage>(root.gameObject, "dragArea", dragArea, "menu", menu, "blur", blur, "talkSystem", talkSystem,
 				"eventImage", eventImage, "UICanvas", canvas, "systemUI", systemUI, "eyeTarget", cameraController, "letterBox", letterBox,
 				"shopViewPrefab", Load<GameObject>("Views/Shop/ShopView"), "tradeInViewPrefab", Load<GameObject>("Views/Shop/TradeInView"),
-				"stageViewPrefab", Load<GameObject>("Views/StageView"), "prologue", prologue);
+				"stageViewPrefab", Load<GameObject>("Views/StageView"), "prologue", prologue, "bgm", Load<Music>("Music/Track1"));
 			Button("MenuButton", systemUI, selectStage.OnClickedMenuButton);
 		}
 
