@@ -23,20 +23,21 @@ namespace Tests
 		/// <summary>
 		/// Loads a saved party of the base data (summoner, warrior, archer) from the title, picks a point on the map and
 		/// runs the battle's opening for that many seconds: the story battle 2-1 (Stages/Stage2_1) after 1-1 is cleared,
-		/// or the free battle 2-1-1 (Stages/FreeBattle, whose opening ends at its goal's notice) after 2-1.
+		/// or the free battle 2-1-1 (Stages/FreeBattle, whose opening ends at its goal's notice) after 2-1. A team of more
+		/// than two fills the next slots with warriors.
 		/// </summary>
-		void StartBattle(bool story, float seconds = 10)
+		void StartBattle(bool story, float seconds = 10, int team = 2)
 		{
 			UnityEngine.Random.InitState(1);
 			var cleared = story ? new List<object> { (int)ChapterType.Stage1_1 } : new List<object> { (int)ChapterType.Stage1_1, (int)ChapterType.Stage2_1 };
+			var ghosts = new List<Dictionary<string, object>> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚", "ヒール"),
+				Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃") };
+			for (var i = 2; i < team; i++) ghosts.Add(Ghost(Guid.NewGuid().ToString(), ShellType.ウォリアーA, 30, "ウォリアー"));
+			var ids = ghosts.Select(a => a["id"]).ToList();
 			var gameData = new Dictionary<string, object>
 			{
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() }, { "clearedChapters", cleared },
-				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚", "ヒール"),
-					Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃") } },
-				{ "partyGhosts", new List<object> { SummonerId, WarriorId, ArcherId } },
-				{ "summoner", SummonerId },
-				{ "slaves", new List<object> { WarriorId, ArcherId, null, null, null } },
+				{ "ghosts", ghosts }, { "partyGhosts", ids }, { "summoner", SummonerId }, { "slaves", ids.Skip(1).Concat(new object[6 - ids.Count]).ToList() },
 			};
 			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
 				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
@@ -72,9 +73,9 @@ namespace Tests
 		static string Acting => Host.Program.Find("UnitWindow").transform.Find("Name").GetComponent<UnityEngine.UI.Text>().text;
 
 		[Fact]
-		public void AFreePointHidesTheMapAndBuildsTheStagesFieldFromItsTiledMap()
+		public void AFreePointHidesTheMapAndBuildsTheStagesFieldFromItsTiledMapWhereAFullTeamStandsOnLand()
 		{
-			StartBattle(false);
+			StartBattle(false, 10, 5);
 			Assert.False(SelectStage.Instance.gameObject.activeSelf);
 			Assert.Equal("FreeBattle(Clone)", Battle.Stage.name);
 			Assert.Equal((12, 5), (Battle.BattleField.Width, Battle.BattleField.Height));
@@ -83,6 +84,9 @@ namespace Tests
 			Assert.Equal(new[] { new Point2(6, 1), new Point2(9, 1), new Point2(8, 2), new Point2(3, 3) },
 				new[] { "F1", "E1", "E2", "T1" }.Select(a => Battle.BattleField.Tags[a].Single()));
 			Assert.NotNull(Battle.EyeTarget.Bounds);
+			var friends = Battle.AllUnits.Where(a => a.Party == PartyType.Friend).Select(a => a.position).ToArray();
+			Assert.Equal(new[] { 6, 5, 4, 3, 2, 1 }.Select(x => new Point2(x, 1)), friends);
+			Assert.All(friends, a => Assert.True(cells[a.x, a.y].IsLand));
 		}
 
 		[Fact]
