@@ -30,7 +30,7 @@ namespace Host
 				"stagePrefab", Referer("Stages/FreeBattle"), "afterDemoPrefabs", new PrefabReferer[0]);
 			Add<DefaultSymbolSelectability>(stage1_1.gameObject);
 			var shop = Location(map, "Shop", 4, 4, ShellType.アーチャーA, null, "", "SelectStage.Shop.Title", "SelectStage.Shop.Description");
-			Add<ShopEvent>(shop.gameObject, "chapterType", ChapterType.Shop);
+			Add<ShopEvent>(shop.gameObject, "chapterType", ChapterType.Shop, "bgm", Load<Music>("Music/Track2"));
 			Add<ShopSymbolSelectability>(shop.gameObject);
 			var stage2_1 = Location(map, "Stage2_1", 8, 0, ShellType.アーチャーE, null, "2-1", "SelectStage.Stage2_1.Title", "SelectStage.Stage2_1.Description");
 			StoryEvent(stage2_1, ChapterType.Stage2_1);
@@ -44,6 +44,7 @@ namespace Host
 			Set(stage2_2.GetComponent<DefaultEvent>(), "beforeDemoPrefabs", new[] { Referer("Adventures/Demo") });
 			var stage2_3 = Location(map, "Stage2_3", 12, -2, ShellType.ウォリアーE3, null, "2-3", "SelectStage.Stage2_3.Title", "SelectStage.Stage2_3.Description");
 			StoryEvent(stage2_3, ChapterType.Stage2_3);
+			Set(stage2_3.GetComponent<DefaultEvent>(), "stagePrefab", Referer("Stages/BossBattle"));
 			Add<DefaultSymbolSelectability>(stage2_2.gameObject);
 			Add<AlternativeSymbolSelectability>(stage2_2.gameObject, "otherSymbol", stage2_3.Symbol);
 			Add<DefaultSymbolSelectability>(stage2_3.gameObject);
@@ -75,7 +76,7 @@ namespace Host
 			var selectStage = Add<SelectStage>(root.gameObject, "dragArea", dragArea, "menu", menu, "blur", blur, "talkSystem", talkSystem,
 				"eventImage", eventImage, "UICanvas", canvas, "systemUI", systemUI, "eyeTarget", cameraController, "letterBox", letterBox,
 				"shopViewPrefab", Load<GameObject>("Views/Shop/ShopView"), "tradeInViewPrefab", Load<GameObject>("Views/Shop/TradeInView"),
-				"stageViewPrefab", Load<GameObject>("Views/StageView"), "prologue", prologue);
+				"stageViewPrefab", Load<GameObject>("Views/StageView"), "prologue", prologue, "bgm", Load<Music>("Music/Track1"));
 			Button("MenuButton", systemUI, selectStage.OnClickedMenuButton);
 		}
 
