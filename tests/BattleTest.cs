@@ -33,7 +33,7 @@ namespace Tests
 			{
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() }, { "clearedChapters", cleared },
 				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚", "ヒール"),
-					Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃") } },
+					Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃", "ヒール") } },
 				{ "partyGhosts", new List<object> { SummonerId, WarriorId, ArcherId } },
 				{ "summoner", SummonerId },
 				{ "slaves", new List<object> { WarriorId, ArcherId, null, null, null } },
@@ -175,6 +175,20 @@ namespace Tests
 			Run("click CancelButton");
 			UnitAt(5, 1).SetLPZero();
 			Assert.Contains("Battle.SelectAbility.SelectTarget.0PercentWarning", Run("click Field " + Cell(5, 1)));
+		}
+
+		[Fact]
+		public void ASpellIsOffWhileItsCasterIsShortOfItsCostAndACastTakesTheCostFromTheMP()
+		{
+			StartBattle(false);
+			Begin();
+			var screen = Run("screen").Replace("\r", "");
+			Assert.Contains("MP \"1 / 3 (+1)\"", screen);
+			Assert.Contains("[button off]\n                Text \"Ability.ヒール\"\n                Count \"2\"", screen);
+			screen = Run("click Ability.待機", "wait 3").Replace("\r", "");
+			Assert.Contains("MP \"2 / 11 (+2)\"", screen);
+			Assert.Contains("[button]\n                Text \"Ability.ファイア\"\n                Count \"2\"", screen);
+			Assert.Contains("MP \"0 / 11 (+2)\"", Run("click Ability.ファイア", "click Field " + Cell(9, 1), "wait 5"));
 		}
 
 		[Fact]
