@@ -23,16 +23,19 @@ namespace Tests
 		/// <summary>
 		/// Loads a saved party of the base data (summoner, warrior, archer) from the title, picks a point on the map and
 		/// runs the battle's opening for that many seconds: the story battle 2-1 (Stages/Stage2_1) after 1-1 is cleared,
-		/// or the free battle 2-1-1 (Stages/FreeBattle, whose opening ends at its goal's notice) after 2-1.
+		/// or the free battle 2-1-1 (Stages/FreeBattle, whose opening ends at its goal's notice) after 2-1. The commands
+		/// given run on the map before the point is picked.
 		/// </summary>
-		void StartBattle(bool story, float seconds = 10)
+		void StartBattle(bool story, float seconds = 10, params string[] onMap)
 		{
 			UnityEngine.Random.InitState(1);
 			var cleared = story ? new List<object> { (int)ChapterType.Stage1_1 } : new List<object> { (int)ChapterType.Stage1_1, (int)ChapterType.Stage2_1 };
+			var summoner = Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "ヒール");
+			summoner["unlockAbilityPoints"] = new Dictionary<string, object> { { "サモナー", 2 } };
 			var gameData = new Dictionary<string, object>
 			{
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() }, { "clearedChapters", cleared },
-				{ "ghosts", new List<object> { Ghost(SummonerId, ShellType.サモナー, 30, "サモナー", "ファイア", "召喚", "ヒール"),
+				{ "ghosts", new List<object> { summoner,
 					Ghost(WarriorId, ShellType.ウォリアーA, 30, "ウォリアー", "強打"), Ghost(ArcherId, ShellType.アーチャーA, 30, "アーチャー", "狙撃", "ヒール") } },
 				{ "partyGhosts", new List<object> { SummonerId, WarriorId, ArcherId } },
 				{ "summoner", SummonerId },
@@ -41,8 +44,9 @@ namespace Tests
 			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
 				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
 			Start("Main", 3);
-			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2", "point " + (story ? "Stage2_1" : "Stage2_1_1"),
-				"click DragArea", "click Submit", "wait " + seconds);
+			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2");
+			Run(onMap);
+			Run("point " + (story ? "Stage2_1" : "Stage2_1_1"), "click DragArea", "click Submit", "wait " + seconds);
 		}
 
 		/// <summary>
@@ -61,6 +65,12 @@ namespace Tests
 			var p = Camera.main.WorldToScreenPoint(StageUtil.GetCellPosition(x, y));
 			return p.x + " " + p.y;
 		}
+
+		/// <summary>
+		/// On the map: the summoner unlocks 召喚 in the party menu, and the menu closes.
+		/// </summary>
+		static readonly string[] UnlockSummon = { "click MenuButton", "click GhostList", "click Unit.サモナー", "click UnlockAbility", "click Ability.召喚",
+			"click SubmitButton", "wait 1", "click SubmitButton", "click Back", "click Close" };
 
 		static TORVAVIA.Battle Battle => TORVAVIA.Battle.Instance;
 
@@ -192,9 +202,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ASummonPutsTheSummonedUnitOnTheChosenCellUnderItsSummoner()
+		public void ASummonUnlockedInThePartyMenuPutsTheSummonedUnitOnTheChosenCellUnderItsSummoner()
 		{
-			StartBattle(false);
+			StartBattle(false, 10, UnlockSummon);
 			Begin();
 			Run("click Ability.待機", "wait 3");
 			var summoner = UnitAt(6, 1);
@@ -253,7 +263,7 @@ namespace Tests
 		[Fact]
 		public void AWonBattlesRewardsReachTheMapAndASave()
 		{
-			StartBattle(false);
+			StartBattle(false, 10, UnlockSummon);
 			Begin();
 			Run("click SystemMenu", "click Auto", "click SubmitButton");
 			for (var i = 0; i < 600 && SceneManager.GetSceneByName("Battle").isLoaded; i++)
