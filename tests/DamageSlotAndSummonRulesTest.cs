@@ -10,7 +10,7 @@ namespace Tests
 	/// The mends of issue 3 that change what a job computes: the zero members of the [Flags] enums in damage and
 	/// equipment, and the AI's summon choice.
 	/// </summary>
-	public class Issue3Test : BossBattleTest
+	public class DamageSlotAndSummonRulesTest : BossBattleTest
 	{
 		[Fact]
 		public void AntiFamilyTurnsAHealIntoBoostedDamageAndAnAbsorbedElementIntoAHeal()
