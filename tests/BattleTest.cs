@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MiniJSON;
 using TORVAVIA;
 using TORVAVIA.Battles;
 using UnityEngine;
@@ -41,10 +40,7 @@ namespace Tests
 				{ "money", 1000 }, { "started", true }, { "worstedCount", 0 }, { "playLog", new List<object>() }, { "clearedChapters", cleared },
 				{ "ghosts", ghosts }, { "partyGhosts", ids }, { "summoner", SummonerId }, { "slaves", ids.Skip(1).Concat(new object[6 - ids.Count]).ToList() },
 			};
-			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
-				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
-			Start("Main", 3);
-			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2");
+			LoadBasePartyFromTitle(gameData);
 			Run(onMap);
 			Run("point " + (story ? "Stage2_1" : "Stage2_1_1"), "click DragArea", "click Submit", "wait " + seconds);
 		}

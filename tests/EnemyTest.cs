@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MiniJSON;
 using TORVAVIA;
 using TORVAVIA.Battles;
 using UnityEngine;
@@ -37,10 +36,8 @@ namespace Tests
 				{ "summoner", SummonerId },
 				{ "slaves", new List<object> { WarriorId, ArcherId, null, null, null } },
 			};
-			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
-				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
-			Start("Main", 3);
-			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2", "point Stage2_3", "click DragArea", "click Submit");
+			LoadBasePartyFromTitle(gameData);
+			Run("point Stage2_3", "click DragArea", "click Submit");
 			EngineLoop.RunSeconds(20);
 		}
 

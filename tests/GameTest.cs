@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MiniJSON;
 using TORVAVIA;
 using UnityEngine;
 using Xunit;
@@ -67,6 +68,18 @@ namespace Tests
 		{
 			foreach (var line in lines) Host.Program.Run(line);
 			return Host.Program.Screen();
+		}
+
+		/// <summary>
+		/// Writes a game's data with the base party (summoner, warrior, archer) into save slot 0, as the game's own save
+		/// does, and loads it from the title's list onto the world map.
+		/// </summary>
+		protected void LoadBasePartyFromTitle(Dictionary<string, object> gameData)
+		{
+			FileUtil.SaveJson("0.dat", new Dictionary<string, object> { { "gameData", Json.Serialize(gameData) },
+				{ "headline", new Dictionary<string, object> { { "slaves", new List<object> { "ウォリアーA", "アーチャーA" } } } } });
+			Start("Main", 3);
+			Run("click Screen", "wait 2", "click Load", "click SaveDataViewItem(Clone)", "wait 2");
 		}
 
 		/// <summary>
