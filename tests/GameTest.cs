@@ -42,12 +42,17 @@ namespace Tests
 
 		/// <summary>
 		/// As a new run of the program: a clean engine, prefs read again from the file, and none of the save
-		/// slots, the config or the loaded UIResource that the game keeps in memory.
+		/// slots, the assets its loaders cache, the config or the loaded UIResource that the game keeps in memory.
 		/// </summary>
 		protected void Restart()
 		{
 			EngineLoop.Reset();
 			((IDictionary)typeof(TORVAVIA.SaveData).GetField("caches", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			foreach (var loader in new[] { typeof(CachedResourceLoader<Shell>), typeof(WeakCachedResourceLoader<Ability>), typeof(WeakCachedResourceLoader<Article>),
+				typeof(WeakCachedResourceLoader<Job>), typeof(WeakCachedResourceLoader<Talker>) })
+			{
+				((IDictionary)loader.GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			}
 			TORVAVIA.SystemData.Config = null;
 			typeof(TORVAVIA.UIResource).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
