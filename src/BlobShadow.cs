@@ -13,8 +13,10 @@ namespace TORVAVIA
 			float groundY = transform.parent.position.y;
 			// Alpha fades linearly from full at parent height 0 to zero at height 2 and above.
 			float visibility = Mathf.Clamp01(Mathf.InverseLerp(2f, 0f, groundY));
+			// The renderer is fetched first, so the original color is captured before it is read.
+			var shadowRenderer = SpriteRenderer;
 			Color newColor = new Color(originalColor.r, originalColor.g, originalColor.b, originalColor.a * visibility);
-			SpriteRenderer.color = newColor;
+			shadowRenderer.color = newColor;
 
 			Vector3 pos = transform.position;
 			// The shadow is pinned to world y = 0 every frame, whatever the parent's height.

@@ -17,8 +17,10 @@ namespace TORVAVIA
 				transform.position = rayCastInfo.point;
 				// The fade uses ray distance, so a unit 1 unit above the ground gets half alpha.
 				float visibility = Mathf.Clamp01(Mathf.InverseLerp(2f, 0f, rayCastInfo.distance));
+				// The renderer is fetched first, so the original color is captured before it is read.
+				var shadowRenderer = SpriteRenderer;
 				Color newColor = new Color(originalColor.r, originalColor.g, originalColor.b, originalColor.a * visibility);
-				SpriteRenderer.color = newColor;
+				shadowRenderer.color = newColor;
 			}
 		}
 

@@ -20,15 +20,15 @@ namespace TORVAVIA
 
 		private void Update()
 		{
-			// Follows the tint of the target graphic, so text tracks the button's color
-			// transitions.
-			if (this.previousColor != this.Button.targetGraphic.color) this.Refresh();
+			// Follows the tint of the target graphic, which a colour-tint transition sets on its
+			// renderer, so text tracks the button's color transitions.
+			if (this.previousColor != this.Button.targetGraphic.canvasRenderer.GetColor()) this.Refresh();
 		}
 
 
 		private void Refresh()
 		{
-			this.previousColor = this.Button.targetGraphic.color;
+			this.previousColor = this.Button.targetGraphic.canvasRenderer.GetColor();
 			foreach (var i in this.InitialColors)
 			{
 				// Component-wise product. A white tint leaves the captured color unchanged, and

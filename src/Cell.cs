@@ -148,8 +148,8 @@ namespace TORVAVIA
 		{
 			get
 			{
-				// These checks read the stored state, so an expired state still counts.
-				if(state == CellState.Heal) return true;
+				// State reads as Default once the set state has expired.
+				if(State == CellState.Heal) return true;
 				return ((type & CellTypes.Heal) == CellTypes.Heal);
 			}
 		}
@@ -158,7 +158,7 @@ namespace TORVAVIA
 		{
 			get
 			{
-				if(state == CellState.Fire) return true;
+				if(State == CellState.Fire) return true;
 				return ((type & CellTypes.Fire) == CellTypes.Fire);
 			}
 		}

@@ -11,6 +11,7 @@ namespace TORVAVIA
     {
         private bool applicationQuitting;
         private Light light;
+        private float? turnOnTarget;
         [SerializeField, Range(0f, 1f)] private float turnOnDuration = 0.1f; // 早く灯るべき
         [SerializeField, Range(0f, 1f)] private float turnOffDuration = 1f; // ゆっくり消えるべき
         private Light Light { get { return light ?? (light = GetComponent<Light>()); } }
@@ -32,9 +33,10 @@ namespace TORVAVIA
         }
         private System.Collections.IEnumerator TurnOnCoroutine()
         {
-            // The intensity at enable time is the target; the light drops to 0 and eases back up
-            // to it.
-            var initialIntensity = Light.intensity;
+            // The intensity at enable time is the target, unless a turn-on was cut off by a disable
+            // and its target is kept; the light drops to 0 and eases back up to it.
+            if (turnOnTarget == null) turnOnTarget = Light.intensity;
+            var initialIntensity = turnOnTarget.Value;
             var v = new EasingValue();
             v.JumpTo(0f);
             v.EaseTo(initialIntensity, turnOnDuration);
@@ -46,6 +48,7 @@ namespace TORVAVIA
                 Light.intensity = v.Value;
                 if (v.Completed) break;
             }
+            turnOnTarget = null;
         }
         private void OnDisable()
         {

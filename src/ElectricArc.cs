@@ -35,7 +35,7 @@ namespace TORVAVIA
             for (int i = 0; i < positionCount; i++)
             {
                 // Keys are spread evenly over 0..1, each with a random width in 0..width.
-                widthCurve.AddKey((float)i / (positionCount - 1), Random.Range(0f, width));
+                widthCurve.AddKey((float)i / Mathf.Max(positionCount - 1, 1), Random.Range(0f, width));
             }
             Renderer.widthCurve = widthCurve;
 
@@ -43,7 +43,7 @@ namespace TORVAVIA
             {
                 var start = transform.position;
                 var end = this.end.position;
-                var position = Vector3.Lerp(start, end, (float)i / (positionCount - 1));
+                var position = Vector3.Lerp(start, end, (float)i / Mathf.Max(positionCount - 1, 1));
                 // Endpoints stay pinned to this transform and end; only inner points jitter by up
                 // to randomRange.
                 if (0 < i && i < positionCount - 1)

@@ -20,9 +20,9 @@ public class lightScript : MonoBehaviour {
 	void Update () {
         if (Impact)
         {
-            // The per-frame drop is Sqr * 0.0001 / deltaTime. At deltaTime 0.016 that is 0.0049 /
-            // 0.016, about 0.31.
-            gameObject.GetComponent<Light>().intensity -= 1 / Time.deltaTime * Sqr * 0.0001f;
+            // The drop is Sqr * 0.36 a second. At 60 frames a second that is 49 * 0.36 / 60, about
+            // 0.29 a frame.
+            gameObject.GetComponent<Light>().intensity -= Time.deltaTime * Sqr * 0.36f;
 
             if (gameObject.GetComponent<Light>().intensity <= 0)
                 Destroy(gameObject);

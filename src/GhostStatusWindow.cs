@@ -335,6 +335,10 @@ namespace TORVAVIA
 			{
 				this.face.LoadAsync(ghost.Shell.FacePath);
 			}
+			foreach (Transform transform in this.equipWindow)
+			{
+				UnityEngine.Object.Destroy(transform.gameObject);
+			}
 			// Assumes EquipArticles has at least EquipmentSlotCount entries.
 			for (int i = 0; i < ghost.Shell.EquipmentSlotCount; i++)
 			{

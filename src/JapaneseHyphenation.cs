@@ -19,7 +19,7 @@ namespace TORVAVIA
         /// <summary>
         /// Rich-text tags removed before measuring so that tag characters do not add width.
         /// </summary>
-        private const string RITCH_TEXT_REPLACE = @"(\<color=.*\>|</color>|\<size=.n\>|</size>|<b>|</b>|<i>|</i>)";
+        private const string RITCH_TEXT_REPLACE = @"(\<color=.*?\>|</color>|\<size=\d+\>|</size>|<b>|</b>|<i>|</i>)";
         /// <summary>
         /// Characters that must not start a line. While the next character is one of these, the
         /// current piece keeps growing, so it stays attached to the text before it.
@@ -221,14 +221,15 @@ namespace TORVAVIA
                 //・momo単位に。ただし前黙だけとか、括弧始まり、禁則文字始まり、です
                 //　⇒ALPHANUM単位 ＋ 禁則文字出力後は区切らない
                 if ((IsLatin(firstCharacter) && IsLatin(preCharacter) && IsLatin(firstCharacter) && (!IsLatin(preCharacter)))
-                    || ((!IsLatin(firstCharacter)) && CHECK_HYP_BACK(preCharacter))  //それ以外で括弧から始まる場合
+                    || ((!IsLatin(firstCharacter)) && CHECK_HYP_BACK(preCharacter) && (!CHECK_HYP_FRONT(nextCharacter)))  //それ以外で括弧から始まる場合
                     || ((!IsLatin(nextCharacter)) && (!CHECK_HYP_FRONT(nextCharacter)) && (!CHECK_HYP_BACK(lastCharacter)))
                     //それ以外で、次が禁則始まり or 括弧始まり or end
                     || (lastIndex == tmpText.Length - 1))
                 {
-                    // Emitted when it follows an opening bracket and starts non-Latin, or when the
-                    // next character is neither Latin nor line-start-forbidden and this piece does
-                    // not end in an opening bracket, or at the end of the text.
+                    // Emitted when it follows an opening bracket, starts non-Latin and the next
+                    // character is not line-start-forbidden, or when the next character is neither
+                    // Latin nor line-start-forbidden and this piece does not end in an opening
+                    // bracket, or at the end of the text.
                     yield return (lineString);
                     line.Length = 0;
                 }

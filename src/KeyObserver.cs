@@ -13,10 +13,11 @@ namespace TORVAVIA
 		public static List<KeyBindBase> BuildKeyBinds()
 		{
 			// Only root canvases in overlay or camera mode are walked. Nested canvases are covered
-			// through their root, and world-space canvases never.
+			// through their root, and world-space canvases never. A camera canvas with no camera
+			// is drawn as an overlay, so it is ordered with them.
 			var canvases = FindObjectsOfType<Canvas>().Where(a => a.isRootCanvas);
-			var overlayCanvases = canvases.Where(a => a.renderMode == RenderMode.ScreenSpaceOverlay).OrderByDescending(a => a.renderOrder);
-			var cameraCanvases = canvases.Where(a => a.renderMode == RenderMode.ScreenSpaceCamera).OrderByDescending(a => a.worldCamera.depth);
+			var overlayCanvases = canvases.Where(a => a.renderMode == RenderMode.ScreenSpaceOverlay || (a.renderMode == RenderMode.ScreenSpaceCamera && !a.worldCamera)).OrderByDescending(a => a.renderOrder);
+			var cameraCanvases = canvases.Where(a => a.renderMode == RenderMode.ScreenSpaceCamera && a.worldCamera).OrderByDescending(a => a.worldCamera.depth);
 			var orderedCanvases = overlayCanvases.Concat(cameraCanvases);
 			var result = new List<KeyBindBase>(KeyBindBase.Instances.Count);
 			foreach (var canvas in orderedCanvases)

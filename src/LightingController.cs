@@ -125,8 +125,8 @@ namespace TORVAVIA
             }
 
             /// <summary>
-            /// White ambient and zero intensities, so a default side leaves ambient unchanged when
-            /// multiplied and loses every max.
+            /// White ambient, zero intensities and clear light colours, so a default side leaves
+            /// ambient unchanged when multiplied and loses every max.
             /// </summary>
             public static LightStatus Default
             {
@@ -136,9 +136,9 @@ namespace TORVAVIA
                     {
                         ambient = Color.white,
                         directionalLightIntensity = 0.0f,
-                        directionalLightColor = Color.white,
+                        directionalLightColor = Color.clear,
                         pointLightIntensity = 0.0f,
-                        pointLightColor = Color.white
+                        pointLightColor = Color.clear
                     };
                 }
             }

@@ -65,9 +65,8 @@ namespace TORVAVIA
 				emptyLabel.gameObject.SetActive(false);
 				infoRoot.gameObject.SetActive(true);
 				chapterLabel.text = saveData.LastLog;
-				// Only the hours component is shown, so 26 hours of play reads "02:…" because days
-				// are dropped.
-				playTimeLabel.text = saveData.PlayTime.Hours.ToString("D2") + ":" + saveData.PlayTime.Minutes.ToString("D2") + ":" + saveData.PlayTime.Seconds.ToString("D2");
+				// Whole hours, days included, so 26 hours of play reads "26:…".
+				playTimeLabel.text = ((int)saveData.PlayTime.TotalHours).ToString("D2") + ":" + saveData.PlayTime.Minutes.ToString("D2") + ":" + saveData.PlayTime.Seconds.ToString("D2");
 				var shells = saveData.BattleMembers;
 				for(int i = 0; i < faces.Length; ++i)
 				{

@@ -16,7 +16,7 @@ namespace TORVAVIA
         public static void CreateKeys(out string publicKey, out string privateKey)
         {
             // Both strings come from the same generated key pair, so they always match each other.
-            using (var rsaCsp = new RSACryptoServiceProvider())
+            using (var rsaCsp = new RSACryptoServiceProvider(2048))
             {
                 publicKey = rsaCsp.ToXmlString(false);
                 // true adds the private parameters, so only this string can sign; the public one

@@ -138,6 +138,8 @@ namespace TORVAVIA
 			{
 				progress = 0;
 				messageLabel.SetText(string.Empty);
+				// The previous line's typing stops, so its start time can't move this line on.
+				StopAllCoroutines();
 				StartCoroutine(ProcessCoroutine(secondsPerCharacter));
 			}
 			else

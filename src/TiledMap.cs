@@ -94,7 +94,7 @@ namespace TORVAVIA
             /// <summary>
             /// A null, empty or "string" type is stored as text. Any type name other than those
             /// listed is dropped with no error. A value that does not parse as its type throws from
-            /// System.Convert.
+            /// System.Convert. Floats are read with the invariant culture, as the map file writes them.
             /// </summary>
             private void Add(string key, string value, string type)
             {
@@ -106,7 +106,7 @@ namespace TORVAVIA
                 else if (type == "float")
                 {
                     floatKeys.Add(key);
-                    floatValues.Add(System.Convert.ToSingle(value));
+                    floatValues.Add(System.Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else if (type == "bool")
                 {
@@ -259,15 +259,15 @@ namespace TORVAVIA
                     Height = source.height;
                     Tile = map.GetTile(source.gid);
                     // Points are "x,y" pairs separated by spaces. Each y is flipped the same way
-                    // as Y.
-                    var pp = source.polygon.points.Split(' ');
+                    // as Y. A rectangle or point object has none.
+                    var pp = source.polygon == null || string.IsNullOrEmpty(source.polygon.points) ? new string[0] : source.polygon.points.Split(' ');
                     PolygonPoints = new List<Point2>(pp.Length);
                     foreach (var p in pp)
                     {
                         var pxy = p.Split(',');
                         PolygonPoints.Add(new Point2(System.Convert.ToInt32(pxy[0]), map.TileHeight * map.Height - 1 - System.Convert.ToInt32(pxy[1])));
                     }
-                    var pl = source.polyline.points.Split(' ');
+                    var pl = source.polyline == null || string.IsNullOrEmpty(source.polyline.points) ? new string[0] : source.polyline.points.Split(' ');
                     PolylinePoints = new List<Point2>(pl.Length);
                     foreach (var p in pl)
                     {
@@ -529,7 +529,7 @@ namespace TORVAVIA
                 var localScale = new Vector3(maxX - minX + 1, maxY - minY + 1, 1);
 
                 // プロパティに空を持ってるタイルは描画、プロパティ登録しない
-                if (tile.Properties != null && tile.Properties.ContainsKey("objectIsEmpty")) return;
+                if (tile.Properties != null && tile.Properties.TryGetValue("objectIsEmpty", false)) return;
 
                 // "rotation.y" is in degrees around the Y axis. It applies to the animated object,
                 // the sprites and the prefabs alike.
@@ -557,9 +557,9 @@ namespace TORVAVIA
                     foreach (var obj in tile.Assets)
                     {
                         var sprite = obj as Sprite;
-                        // Unity's bool conversion is false for null or destroyed objects. Anything
-                        // that is not a Sprite is cast to GameObject and throws if it is anything
-                        // else.
+                        // Unity's bool conversion is false for null or destroyed objects. Besides
+                        // sprites only prefabs are placed; a null entry or a MonoBehaviour is
+                        // skipped.
                         if (sprite)
                         {
                             var tileObject = instantiateTile(tile, layerObject.transform);
@@ -572,7 +572,7 @@ namespace TORVAVIA
                             spriteRenderer.sortingLayerID = sortingLayer;
                             spriteRenderer.color = color;
                         }
-                        else
+                        else if (obj is GameObject)
                         {
                             // prefab
                             var prefab = (GameObject)obj; 

@@ -212,9 +212,10 @@ namespace TORVAVIA
 					if (this.baseStatus == null) {
 						this.finalStatus = new IntStatus();
 					} else if (this.boostStatus == null) {
-						// With no boosts the base status object itself is reused, so the MP clamps
-						// below write into baseStatus too.
-						this.finalStatus = this.baseStatus;
+						// With no boosts the base values are copied, so the MP clamps below leave
+						// baseStatus as it is.
+						this.finalStatus = new IntStatus();
+						this.finalStatus.Add(this.baseStatus);
 					} else {
 						this.finalStatus = new IntStatus();
 						foreach (KeyValuePair<StatusType, int> it in this.BaseStatus) {
@@ -456,7 +457,7 @@ namespace TORVAVIA
 			}
 			// Each call merges the bonuses again, so calling this twice on one status applies
 			// matching second-pass bonuses twice.
-			foreach (PassiveAbility ability in this.Abilities.OfType<PassiveAbility>()) {
+			foreach (PassiveAbility ability in this.Abilities.OfType<PassiveAbility>().ToArray()) {
 				if (ability.IsSecondPass && ability.JudegePassiveStatusCondition(lifeRate, selfParty, actionPoint)) {
 					foreach (UnitStatus bonus in ability.PassiveStatuses) {
 						this.Merge(bonus);

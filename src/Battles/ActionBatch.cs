@@ -109,16 +109,15 @@ namespace TORVAVIA.Battles
 							doneCallback = true;
 							this.acceptNextAction = true;
 						}
-						// The counter is decremented even when no effect was played; the bottom of
-						// the loop balances that case.
 						this.playingActionCount--;
 					};
+					// Counted before any path can call afterEffectCallback, which takes it off
+					// again, whether or not an effect plays.
+					this.playingActionCount++;
 					ResourceLoader<AbilityEffect> loader = this.loadTasks[action];
 					if (loader == null) {
 						// エフェクトが無いときは、描画が終わったものとして次の行動へ
 						afterEffectCallback();
-						// Skips the increment below, so the counter goes below zero; the loop
-						// condition still ends once the queue empties.
 						continue;
 					}
 					AbilityEffect effect = loader.Asset;
@@ -145,8 +144,6 @@ namespace TORVAVIA.Battles
 						}
 						effect.PlayEffect(afterVisibleCallback, afterEffectCallback,
 							effectParameters[action]);
-						// エフェクトが再生し終わったら再生数を減らす
-						this.playingActionCount++;
 					}
 				}
 			}

@@ -252,9 +252,10 @@ namespace TORVAVIA.Battles {
         public float DamageExpectation() {
             float damage = (MaxValue + MinValue) / 2f;
             damage *= Mathf.Clamp01(Accuracy / 100f);
-            // This is the mean critical multiplier. At 1.5x and 20% critical it is (30+80)/100 =
-            // 1.1; Clamp01 caps it at 1.
-            damage *= Mathf.Clamp01((CriticalBoost * CriticalAccuracy + (100 - CriticalAccuracy)) / 100f);
+            // This is the mean critical multiplier, with the critical chance held to 0..100. At
+            // 1.5x and 20% critical it is (30+80)/100 = 1.1.
+            var criticalAccuracy = Mathf.Clamp(CriticalAccuracy, 0, 100);
+            damage *= (CriticalBoost * criticalAccuracy + (100 - criticalAccuracy)) / 100f;
             return damage;
         }
 

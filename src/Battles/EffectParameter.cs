@@ -60,9 +60,9 @@ namespace TORVAVIA.Battles
 					}
 					else
 					{
-						// Past the end of a unit's list, the last result decides. An empty list
-						// throws here, unlike in CreateEffectsAtFoot.
-						if (item.Value.Last().ResultType == DamageResultType.Fail)
+						// Past the end of a unit's list, the last result decides. A unit with no
+						// results is never skipped, as in CreateEffectsAtFoot.
+						if (item.Value.Count > 0 && item.Value.Last().ResultType == DamageResultType.Fail)
 						{
 							continue;
 						}

@@ -83,11 +83,10 @@ namespace TORVAVIA.Battles
             if (count != null)
             {
                 this.countLabel.text = count.Value.ToString();
+                this.countLabel.enabled = true;
             }
             else
             {
-                // Only hidden, never shown again, so a reused item that once got a null count
-                // keeps the count hidden.
                 this.countLabel.enabled = false;
             }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Canvas and CanvasGroup: settings kept, canvas nesting and the overlay render order worked out from the hierarchy.
+// Stand-in for UnityEngine's Canvas, CanvasGroup and CanvasRenderer: settings kept, canvas nesting and the overlay render order worked out from the hierarchy.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -131,6 +131,17 @@ namespace UnityEngine
 		{
 			get { return m_IgnoreParentGroups; }
 			set { m_IgnoreParentGroups = value; }
+		}
+	}
+
+	// The colour that a graphic is drawn with on top of its own; nothing is drawn here.
+	public sealed class CanvasRenderer : Component
+	{
+		Color m_Color = Color.white;
+
+		public Color GetColor()
+		{
+			return m_Color;
 		}
 	}
 }

@@ -38,6 +38,15 @@ namespace UnityEngine.UI
 			get { return transform as RectTransform; }
 		}
 
+		public CanvasRenderer canvasRenderer
+		{
+			get
+			{
+				var found = GetComponent<CanvasRenderer>();
+				return found != null ? found : gameObject.AddComponent<CanvasRenderer>();
+			}
+		}
+
 		// The nearest active, enabled Canvas on this object or above it.
 		public Canvas canvas
 		{
