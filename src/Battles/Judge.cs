@@ -16,11 +16,11 @@ namespace TORVAVIA.Battles
                 }
             }
             if (Battle.Instance.Stage.ClearWhenKillAllEnemies) {
-                // Enemies keep the battle going while any is alive or is a dying undead, which
-                // rises again. A stage is cleared once every enemy is gone or a dying non-undead.
+                // Enemies keep the battle going while any is alive or is a dying non-undead. A
+                // stage is cleared only once every enemy is a dying undead.
                 bool shouldContinueByEnemy =
                     Battle.Instance.AllUnits.Where(a => a.Party == PartyType.Enemy)
-                    .Any(a => !a.Dying || (a.ComputeStatus().Families & FamilyTypes.アンデッド) != 0);
+                    .Any(a => !a.Dying || (a.ComputeStatus().Families & FamilyTypes.アンデッド) == 0);
                 if (!shouldContinueByEnemy) {
                     Battle.Instance.Finish(true);
                     while (true) {
