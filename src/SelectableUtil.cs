@@ -41,7 +41,7 @@ namespace TORVAVIA
                 if (rootCanvas.renderMode != target.rootCanvas.renderMode) {
                     return rootCanvas.renderMode < target.rootCanvas.renderMode;
                 }
-                if (rootCanvas.worldCamera && (rootCanvas.worldCamera != target.rootCanvas.worldCamera)) {
+                if (rootCanvas.worldCamera && target.rootCanvas.worldCamera && (rootCanvas.worldCamera != target.rootCanvas.worldCamera)) {
                     // The camera with greater depth renders later, so its canvas is on top.
                     return rootCanvas.worldCamera.depth > target.rootCanvas.worldCamera.depth;
                 }

@@ -126,6 +126,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InAutoModeEachLineOfTheOpeningTalkTypesOutFromItsStart()
+		{
+			StartBattle(true, 6);
+			UnityEngine.Object.FindObjectOfType<TalkSystem>().ForceAuto = true;
+			Run("click TalkSystem");
+			var shown = new List<string>();
+			for (var i = 0; i < 60; i++, EngineLoop.Step()) shown.Add(Host.Program.Find("Message").GetComponent<UnityEngine.UI.Text>().text);
+			var next = shown.IndexOf("Script.Battle.Start.2");
+			Assert.True(next > 0, string.Join(", ", shown));
+			Assert.StartsWith(shown[next - 1], "Script.Battle.Start.2");
+		}
+
+		[Fact]
 		public void FellingThePirateWinsTheStoryBattleAfterItsLine()
 		{
 			Assert.Contains("Message \"Script.Battle.Defeat.0\"", FellThePirate());

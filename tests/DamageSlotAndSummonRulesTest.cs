@@ -8,7 +8,7 @@ namespace Tests
 {
 	/// <summary>
 	/// The mends of issue 3 that change what a job computes: the zero members of the [Flags] enums in damage and
-	/// equipment, and the AI's summon choice.
+	/// equipment, and the AI's summon choice; and the expected damage with criticals.
 	/// </summary>
 	public class DamageSlotAndSummonRulesTest : BossBattleTest
 	{
@@ -29,6 +29,16 @@ namespace Tests
 				new List<Unit> { Find(ShellType.ネクロマンサー), Find(ShellType.ゴブリン) });
 			Assert.Equal(DamageType.Heal, fire.builders[Find(ShellType.ネクロマンサー)].DamageType);
 			Assert.Equal(DamageType.Damage, fire.builders[Find(ShellType.ゴブリン)].DamageType);
+		}
+
+		[Fact]
+		public void TheExpectedDamageOfAnAttackCountsItsChanceOfACritical()
+		{
+			Begin();
+			var goblin = Find(ShellType.ゴブリン);
+			var builder = new EngageAction(Find(ShellType.アーチャーA), (EngageAbility)Ability.Load("狙撃"), goblin.position).engageExpectation.builders[goblin];
+			Assert.InRange(builder.CriticalAccuracy, 1, 99);
+			Assert.True(builder.DamageExpectation() > (builder.MinValue + builder.MaxValue) / 2f * builder.Accuracy / 100f);
 		}
 
 		[Fact]

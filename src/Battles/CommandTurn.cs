@@ -127,11 +127,9 @@ namespace TORVAVIA.Battles
                 var unit = Unit.Battle.FindUnit(selectCell.CurrentPosition.x, selectCell.CurrentPosition.y);
                 if (unit != null) {
                     // Closing the status window returns to survey mode. Picking an empty cell
-                    // stays in survey mode, and only a cancel returns to the command window.
+                    // leaves the selector released with no way back, and only a cancel returns to
+                    // the command window.
                     GhostStatusWindow.Create().Set(unit.Ghost, unit, StartSurvey);
-                }
-                else {
-                    StartSurvey();
                 }
             }
             else {
