@@ -137,11 +137,10 @@ namespace UnityEngine
 	// The colour that a graphic is drawn with on top of its own; nothing is drawn here.
 	public sealed class CanvasRenderer : Component
 	{
-		Color m_Color = Color.white;
-
+		// No colour-tint transition runs here, so the colour stays Unity's default white.
 		public Color GetColor()
 		{
-			return m_Color;
+			return Color.white;
 		}
 	}
 }
