@@ -19,11 +19,11 @@ namespace TORVAVIA
 			{
 				sortedDictionary.Add(keys[i], values[i]);
 			}
-			K[] array = sortedDictionary.Keys.ToArray<K>();
+			K[] sortedKeys = sortedDictionary.Keys.ToArray<K>();
 			for (int j = 0; j < keys.Length; j++)
 			{
-				keys[j] = array[j];
-				values[j] = sortedDictionary[array[j]];
+				keys[j] = sortedKeys[j];
+				values[j] = sortedDictionary[sortedKeys[j]];
 			}
 		}
 
@@ -35,13 +35,13 @@ namespace TORVAVIA
 		{
 			T result = default(T);
 			E other = default(E);
-			bool flag = true;
+			bool isFirst = true;
 			foreach (T t in list)
 			{
 				E e = func(t);
-				if (flag)
+				if (isFirst)
 				{
-					flag = false;
+					isFirst = false;
 					other = e;
 					result = t;
 				}
@@ -62,13 +62,13 @@ namespace TORVAVIA
 		{
 			T result = default(T);
 			E other = default(E);
-			bool flag = true;
+			bool isFirst = true;
 			foreach (T t in list)
 			{
 				E e = func(t);
-				if (flag)
+				if (isFirst)
 				{
-					flag = false;
+					isFirst = false;
 					other = e;
 					result = t;
 				}
