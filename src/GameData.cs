@@ -47,14 +47,14 @@ namespace TORVAVIA
             summoner.SetInitialStatusAtParty(30, summoner.Shell.DefaultJob);
             Instance.SetSummoner(summoner);
             CharacterName name = CharacterName.Load();
-            List<string> list2 = new List<string>();
+            List<string> usedNames = new List<string>();
             for (int i = 0; i < shells.Length; i++)
             {
                 ShellType type = shells[i];
                 Ghost slave = Instance.CreateGhost(type);
-                string str = name.Choice(slave.Shell.SexType, list2);
-                list2.Add(str);
-                slave.Name = str;
+                string slaveName = name.Choice(slave.Shell.SexType, usedNames);
+                usedNames.Add(slaveName);
+                slave.Name = slaveName;
                 slave.SetInitialStatusAtParty(30, slave.Shell.DefaultJob);
                 Instance.AddSlave(slave);
             }
@@ -78,15 +78,15 @@ namespace TORVAVIA
             // 0x4e20 is 20000 money.
             Instance.Money = 0x4e20;
             CharacterName name = CharacterName.Load();
-            List<string> list2 = new List<string>();
+            List<string> usedNames = new List<string>();
             foreach (Ghost ghost in Instance.Ghosts)
             {
                 // The summoner keeps the name stored in the trial data. Only the others are
                 // renamed.
                 if (ghost != Instance.Summoner)
                 {
-                    ghost.Name = name.Choice(ghost.Shell.SexType, list2);
-                    list2.Add(ghost.Name);
+                    ghost.Name = name.Choice(ghost.Shell.SexType, usedNames);
+                    usedNames.Add(ghost.Name);
                 }
             }
             return Instance;
@@ -191,21 +191,19 @@ namespace TORVAVIA
                     Article article = Article.Load(pair.Key);
                     if (article)
                     {
-                        int num = Convert.ToInt32(pair.Value);
-                        this.ArticleCounts[article] = num;
+                        this.ArticleCounts[article] = Convert.ToInt32(pair.Value);
                     }
                 }
             }
             this.ArticleSoldToShopCounts.Clear();
             if (dict.ContainsKey("articleSoldToShopCounts"))
             {
-                foreach (KeyValuePair<string, object> pair2 in dict.GetValue<Dictionary<string, object>>("articleSoldToShopCounts"))
+                foreach (KeyValuePair<string, object> pair in dict.GetValue<Dictionary<string, object>>("articleSoldToShopCounts"))
                 {
-                    Article article2 = Article.Load(pair2.Key);
-                    if (article2)
+                    Article article = Article.Load(pair.Key);
+                    if (article)
                     {
-                        int num2 = Convert.ToInt32(pair2.Value);
-                        this.ArticleSoldToShopCounts[article2] = num2;
+                        this.ArticleSoldToShopCounts[article] = Convert.ToInt32(pair.Value);
                     }
                 }
             }
@@ -227,10 +225,10 @@ namespace TORVAVIA
             this.SavedCount = dict.TryGetValue<string, int>("savedCount", 0);
             this.FlagManager.Deserialize(dict.TryGetValue<string, Dictionary<string, object>>("flags", new Dictionary<string, object>()));
             this.BoughtStatusUpArticleCounts.Clear();
-            foreach (KeyValuePair<string, object> pair3 in dict.TryGetValue<string, Dictionary<string, object>>("boughtStatusUpArticleCounts", new Dictionary<string, object>()))
+            foreach (KeyValuePair<string, object> pair in dict.TryGetValue<string, Dictionary<string, object>>("boughtStatusUpArticleCounts", new Dictionary<string, object>()))
             {
-                StatusType type = (StatusType) Enum.ToObject(typeof(StatusType), Convert.ToInt32(pair3.Key));
-                this.BoughtStatusUpArticleCounts[type] = Convert.ToInt32(pair3.Value);
+                StatusType type = (StatusType) Enum.ToObject(typeof(StatusType), Convert.ToInt32(pair.Key));
+                this.BoughtStatusUpArticleCounts[type] = Convert.ToInt32(pair.Value);
             }
         }
 
@@ -240,8 +238,8 @@ namespace TORVAVIA
         /// </summary>
         public int CountArticleWithEquipment(Article article)
         {
-            int num = this.PartyGhosts.Sum<Ghost>(ghost => ghost.EquipArticles.Count<EquipableArticle>(equip => (equip == article)));
-            return (num + this.ArticleCounts[article]);
+            int equippedCount = this.PartyGhosts.Sum<Ghost>(ghost => ghost.EquipArticles.Count<EquipableArticle>(equip => (equip == article)));
+            return (equippedCount + this.ArticleCounts[article]);
         }
 
         /// <summary>
@@ -297,9 +295,9 @@ namespace TORVAVIA
         public Ghost CreateGhost(ShellType shell)
         {
             Shell spec = ShellTypeExpand.Load(shell);
-            Ghost item = new Ghost(spec);
-            this.Ghosts.Add(item);
-            return item;
+            Ghost ghost = new Ghost(spec);
+            this.Ghosts.Add(ghost);
+            return ghost;
         }
 
         public void SetSummoner(Ghost ghost)
@@ -438,9 +436,9 @@ namespace TORVAVIA
         /// </summary>
         public void AddArticle(Article article, int count)
         {
-            int capacity = this.CountArticleWithEquipment(article);
-            int num2 = article.Capacity - capacity;
-            this.ArticleCounts[article] = this.ArticleCounts[article] + Mathf.Min(num2, count);
+            int heldCount = this.CountArticleWithEquipment(article);
+            int room = article.Capacity - heldCount;
+            this.ArticleCounts[article] = this.ArticleCounts[article] + Mathf.Min(room, count);
         }
 
         public static GameData Instance
