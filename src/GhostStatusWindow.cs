@@ -104,20 +104,19 @@ namespace TORVAVIA
 
 		public static GhostStatusWindow Create()
 		{
-			GameObject gameObject = null;
+			GameObject prefab = null;
 			if (prefabCache != null)
 			{
-				gameObject = (prefabCache.Target as GameObject);
+				prefab = (prefabCache.Target as GameObject);
 			}
 			// Unity's overloaded bool test also treats a destroyed object as missing, not just a
 			// null reference.
-			if (!gameObject)
+			if (!prefab)
 			{
-				gameObject = Resources.Load<GameObject>("View/GhostStatusWindow");
-				prefabCache = new WeakReference(gameObject);
+				prefab = Resources.Load<GameObject>("View/GhostStatusWindow");
+				prefabCache = new WeakReference(prefab);
 			}
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject);
-			return gameObject2.GetComponent<GhostStatusWindow>();
+			return UnityEngine.Object.Instantiate(prefab).GetComponent<GhostStatusWindow>();
 		}
 
 		public void OnClickedBackButton()
@@ -139,39 +138,39 @@ namespace TORVAVIA
 		public void Set(Ghost ghost, Unit unit = null, Action onFinished = null)
 		{
 			UnitStatus unitStatus;
-			UnitStatus unitStatus2;
-			UnitStatus unitStatus3;
-			UnitStatus unitStatus4;
-			int num;
-			int num2;
+			UnitStatus shootStatus;
+			UnitStatus originalStatus;
+			UnitStatus originalShootStatus;
+			int damageCount;
+			int lpDamageCount;
 			// The first and third statuses carry the melee attack factors, the second and fourth
 			// the bow factor, so the attack and shoot rows compare like with like.
 			if (unit)
 			{
 				unitStatus = unit.ComputeStatus();
-				unitStatus2 = unit.ComputeStatus();
-				unitStatus3 = unit.Ghost.ComputeUnitStatus(unit.Party, unit.Rank);
-				unitStatus4 = unit.Ghost.ComputeUnitStatus(unit.Party, unit.Rank);
-				num = unit.DamageCount;
-				num2 = unit.LPDamageCount;
+				shootStatus = unit.ComputeStatus();
+				originalStatus = unit.Ghost.ComputeUnitStatus(unit.Party, unit.Rank);
+				originalShootStatus = unit.Ghost.ComputeUnitStatus(unit.Party, unit.Rank);
+				damageCount = unit.DamageCount;
+				lpDamageCount = unit.LPDamageCount;
 			}
 			else
 			{
 				unitStatus = ghost.ComputeUnitStatus(PartyType.Friend, 0);
-				unitStatus2 = ghost.ComputeUnitStatus(PartyType.Friend, 0);
-				unitStatus3 = ghost.ComputeUnitStatus(PartyType.Friend, 0);
-				unitStatus4 = ghost.ComputeUnitStatus(PartyType.Friend, 0);
-				num = 0;
-				num2 = 0;
+				shootStatus = ghost.ComputeUnitStatus(PartyType.Friend, 0);
+				originalStatus = ghost.ComputeUnitStatus(PartyType.Friend, 0);
+				originalShootStatus = ghost.ComputeUnitStatus(PartyType.Friend, 0);
+				damageCount = 0;
+				lpDamageCount = 0;
 			}
 			AttackStatus attackStatus = new AttackStatus();
 			attackStatus.Factors |= (FactorTypes.素手 | FactorTypes.剣 | FactorTypes.槍 | FactorTypes.杖);
 			unitStatus.Add(attackStatus);
-			unitStatus3.Add(attackStatus);
-			AttackStatus attackStatus2 = new AttackStatus();
-			attackStatus2.Factors |= FactorTypes.弓;
-			unitStatus2.Add(attackStatus2);
-			unitStatus4.Add(attackStatus2);
+			originalStatus.Add(attackStatus);
+			AttackStatus shootAttackStatus = new AttackStatus();
+			shootAttackStatus.Factors |= FactorTypes.弓;
+			shootStatus.Add(shootAttackStatus);
+			originalShootStatus.Add(shootAttackStatus);
 			this.onFinished = onFinished;
 			this.nameLabel.text = Localization.Get(ghost.Name);
 			this.levelLabel.text = Localization.Get("UnitStatusWindow.Level", new string[]
@@ -194,11 +193,11 @@ namespace TORVAVIA
 			List<string> list = new List<string>();
 			foreach (ElementTypes key in Enum.GetValues(typeof(ElementTypes)))
 			{
-				float num3 = unitStatus.DefenseElements[key];
+				float multiplier = unitStatus.DefenseElements[key];
 				// Checks run in order: a multiplier of exactly 0 is immune even if absorb is set,
 				// then absorb, then bands. Example: 0.3 is not effective, 0.7 not very effective,
 				// 1.5 effective, 2.0 very effective, and exactly 1 adds nothing.
-				if (num3 == 0f)
+				if (multiplier == 0f)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.Immune", new string[]
 					{
@@ -214,7 +213,7 @@ namespace TORVAVIA
 						Localization.Get("Element." + key.ToString())
 					}));
 				}
-				else if (num3 <= 0.4f)
+				else if (multiplier <= 0.4f)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.NotEffective", new string[]
 					{
@@ -222,7 +221,7 @@ namespace TORVAVIA
 						Localization.Get("Element." + key.ToString())
 					}));
 				}
-				else if (num3 < 1f)
+				else if (multiplier < 1f)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.NotVeryEffective", new string[]
 					{
@@ -230,7 +229,7 @@ namespace TORVAVIA
 						Localization.Get("Element." + key.ToString())
 					}));
 				}
-				else if (num3 >= 1.9f)
+				else if (multiplier >= 1.9f)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.VeryEffective", new string[]
 					{
@@ -238,7 +237,7 @@ namespace TORVAVIA
 						Localization.Get("Element." + key.ToString())
 					}));
 				}
-				else if (num3 > 1f)
+				else if (multiplier > 1f)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.Effective", new string[]
 					{
@@ -247,30 +246,30 @@ namespace TORVAVIA
 					}));
 				}
 			}
-			foreach (ElementTypes key2 in Enum.GetValues(typeof(ElementTypes)))
+			foreach (ElementTypes key in Enum.GetValues(typeof(ElementTypes)))
 			{
-				float attackElementsBoost = unitStatus.GetAttackElementsBoost(key2);
+				float attackElementsBoost = unitStatus.GetAttackElementsBoost(key);
 				// The boost is a multiplier shown as a percent change: 1.25 gives 25, 0.8 gives
 				// -20, and 1.0 gives 0 and adds no line.
-				int num4 = Mathf.RoundToInt(attackElementsBoost * 100f) - 100;
-				if (num4 > 0)
+				int percent = Mathf.RoundToInt(attackElementsBoost * 100f) - 100;
+				if (percent > 0)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.BoostAttack", new string[]
 					{
 						"{name}",
-						Localization.Get("Element." + key2.ToString()),
+						Localization.Get("Element." + key.ToString()),
 						"{percent}",
-						num4.ToString()
+						percent.ToString()
 					}));
 				}
-				if (num4 < 0)
+				if (percent < 0)
 				{
 					list.Add(Localization.Get("UnitStatusWindow.Element.ReduceAttack", new string[]
 					{
 						"{name}",
-						Localization.Get("Element." + key2.ToString()),
+						Localization.Get("Element." + key.ToString()),
 						"{percent}",
-						num4.ToString()
+						percent.ToString()
 					}));
 				}
 			}
@@ -284,33 +283,32 @@ namespace TORVAVIA
 			}
 			// An enemy whose remaining HP is at least 1000 and has taken no LP damage shows "????"
 			// instead of its number; colouring still compares the real values.
-			if (unit && unit.Party == PartyType.Enemy && unitStatus.FinalStatus[StatusType.HP] - num >= 1000 && num2 == 0)
+			if (unit && unit.Party == PartyType.Enemy && unitStatus.FinalStatus[StatusType.HP] - damageCount >= 1000 && lpDamageCount == 0)
 			{
-				GhostStatusWindow.SetStatusLabel(this.hpLabels, unitStatus.FinalStatus[StatusType.HP], unitStatus3.FinalStatus[StatusType.HP], "????");
+				GhostStatusWindow.SetStatusLabel(this.hpLabels, unitStatus.FinalStatus[StatusType.HP], originalStatus.FinalStatus[StatusType.HP], "????");
 			}
 			else
 			{
-				GhostStatusWindow.SetStatusLabel(this.hpLabels, StatusType.HP, unitStatus, unitStatus3);
+				GhostStatusWindow.SetStatusLabel(this.hpLabels, StatusType.HP, unitStatus, originalStatus);
 			}
-			GhostStatusWindow.SetStatusLabel(this.mpLabels, StatusType.MP, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.mpGainLabels, StatusType.MP回復, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.attackLabels, StatusType.攻撃, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.shootAttackLabel, StatusType.攻撃, unitStatus2, unitStatus4);
-			GhostStatusWindow.SetStatusLabel(this.magicLabels, StatusType.魔攻, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.defenseLabels, StatusType.防御, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.magicDefenseLabel, StatusType.魔防, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.accuracyLabels, StatusType.命中, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.avoidLabels, StatusType.回避, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.magicAvoidLabels, StatusType.魔回避, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.criticalLabels, StatusType.必殺, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.agilityLabels, StatusType.敏捷, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.moveLabels, StatusType.移動, unitStatus, unitStatus3);
-			GhostStatusWindow.SetStatusLabel(this.resistLabels, StatusType.抵抗, unitStatus, unitStatus3);
+			GhostStatusWindow.SetStatusLabel(this.mpLabels, StatusType.MP, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.mpGainLabels, StatusType.MP回復, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.attackLabels, StatusType.攻撃, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.shootAttackLabel, StatusType.攻撃, shootStatus, originalShootStatus);
+			GhostStatusWindow.SetStatusLabel(this.magicLabels, StatusType.魔攻, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.defenseLabels, StatusType.防御, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.magicDefenseLabel, StatusType.魔防, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.accuracyLabels, StatusType.命中, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.avoidLabels, StatusType.回避, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.magicAvoidLabels, StatusType.魔回避, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.criticalLabels, StatusType.必殺, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.agilityLabels, StatusType.敏捷, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.moveLabels, StatusType.移動, unitStatus, originalStatus);
+			GhostStatusWindow.SetStatusLabel(this.resistLabels, StatusType.抵抗, unitStatus, originalStatus);
 			// Clears item objects left from an earlier Set call; Destroy is deferred, so the loop
 			// over children stays valid.
-			foreach (object obj in this.abilityListWindow.content)
+			foreach (Transform transform in this.abilityListWindow.content)
 			{
-				Transform transform = (Transform)obj;
 				UnityEngine.Object.Destroy(transform.gameObject);
 			}
 			this.abilityWindow.Set(null, unit, null);
@@ -342,9 +340,9 @@ namespace TORVAVIA
 			// Assumes EquipArticles has at least EquipmentSlotCount entries.
 			for (int i = 0; i < ghost.Shell.EquipmentSlotCount; i++)
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.articleItemPrefab, this.equipWindow, false);
-				TORVAVIA.SelectStages.Slot component2 = gameObject2.GetComponent<TORVAVIA.SelectStages.Slot>();
-				component2.Set(ghost.EquipArticles[i], null);
+				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.articleItemPrefab, this.equipWindow, false);
+				TORVAVIA.SelectStages.Slot slot = gameObject.GetComponent<TORVAVIA.SelectStages.Slot>();
+				slot.Set(ghost.EquipArticles[i], null);
 			}
 		}
 
@@ -368,8 +366,7 @@ namespace TORVAVIA
 			}
 			else if (currentValue < originalValue)
 			{
-				Text text = label;
-				text.text += "<color=#";
+				label.text += "<color=#";
 				label.text += ColorUtility.ToHtmlStringRGBA(ColorTheme.InvalidAbility);
 				label.text += ">";
 				label.text += displayValue;
