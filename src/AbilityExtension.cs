@@ -4,10 +4,10 @@ namespace TORVAVIA
 {
 	public static class AbilityExtension
 	{
-		public static Ability GetAbility(this KeyValuePair<Ability, int> levelUppedCount)
+		public static Ability GetAbility(this KeyValuePair<Ability, int> pair)
 		{
 			// Value is the level-up count to apply to the Key ability.
-			return levelUppedCount.Key.GetAbilityWithLevelUppedCount(levelUppedCount.Value);
+			return pair.Key.GetAbilityWithLevelUppedCount(pair.Value);
 		}
 	}
 }

@@ -21,10 +21,10 @@ namespace TORVAVIA
         /// </summary>
         public override void OnCreated(Unit target, Dictionary<string, object> args)
         {
-            var shuffled = target.Ghost.EquipArticles.Where(a => a != null).ToList();
-            if (shuffled.Count > 0)
+            var equipped = target.Ghost.EquipArticles.Where(a => a != null).ToList();
+            if (equipped.Count > 0)
             {
-                var article = shuffled[Random.Range(0, shuffled.Count)];
+                var article = equipped[Random.Range(0, equipped.Count)];
                 // If the article appears twice, the first matching slot is cleared.
                 var articleIndex = target.Ghost.EquipArticles.ToList().IndexOf(article);
                 target.Ghost.EquipArticles[articleIndex] = null;

@@ -126,12 +126,12 @@ namespace TORVAVIA
 			{
 				return result;
 			}
-			string key2;
-			if (!FrameAnimationData.SubKeys.TryGetValue(key, out key2))
+			string subKey;
+			if (!FrameAnimationData.SubKeys.TryGetValue(key, out subKey))
 			{
 				return null;
 			}
-			return this.GetSprite(key2);
+			return this.GetSprite(subKey);
 		}
 
 		public static int KeyCount

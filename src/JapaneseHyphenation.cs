@@ -69,9 +69,9 @@ namespace TORVAVIA
         private float GetSpaceWidth() {
             // The gap between two letters isolates one space's width, without relying on how a
             // lone space is measured.
-            float twoSpacesWidth = GetTextWidth("m m");
+            float withSpaceWidth = GetTextWidth("m m");
             float noSpaceWidth = GetTextWidth("mm");
-            return twoSpacesWidth - noSpaceWidth;
+            return withSpaceWidth - noSpaceWidth;
         }
 
         /// <summary>
