@@ -50,24 +50,21 @@ namespace TORVAVIA
 
         public void Deserialize(Dictionary<string, object> json)
         {
-            var newSrc = json.TryGetValue("bgmVolume", this.bgmVolume);
-            this.bgmVolume = newSrc;
-            var newSoundSrc = json.TryGetValue("soundVolume", this.soundVolume);
-            this.soundVolume = newSoundSrc;
-            var newLanguage = json.TryGetValue("language", this.language);
-            this.language = newLanguage;
+            this.bgmVolume = json.TryGetValue("bgmVolume", this.bgmVolume);
+            this.soundVolume = json.TryGetValue("soundVolume", this.soundVolume);
+            this.language = json.TryGetValue("language", this.language);
         }
 
         public void Apply()
         {
             // Volume 0 maps to e^-8 so the log stays finite: 0 gives -80, 1 gives 0, 0.5 about
             // -6.9.
-            var volume = Mathf.Exp(-8);
-            var v = Mathf.Lerp(volume, 1f, this.bgmVolume);
+            var minVolume = Mathf.Exp(-8);
+            var v = Mathf.Lerp(minVolume, 1f, this.bgmVolume);
             var dBbgm = Mathf.Log(v) * 10f;
             MusicManager.Instance.Volume = dBbgm;
 
-            var sv = Mathf.Lerp(volume, 1f, this.soundVolume);
+            var sv = Mathf.Lerp(minVolume, 1f, this.soundVolume);
             var dBsound = Mathf.Log(sv) * 10f;
 
             SoundManager.Instance.Volume = dBsound;
