@@ -75,8 +75,7 @@ namespace TORVAVIA
 			Builder = new Builder();
 			Builder.prefab = prefab;
 			Builder.callback = callback;
-			AsyncOperation operation = SceneManager.LoadSceneAsync("Adventure", LoadSceneMode.Additive);
-			return operation;
+			return SceneManager.LoadSceneAsync("Adventure", LoadSceneMode.Additive);
 		}
 
 		/// <summary>

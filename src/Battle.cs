@@ -66,8 +66,7 @@ namespace TORVAVIA {
 			Builder.IsSimulate = isSimulate;
 			Builder.EnemyLevelOffset = enemyLevelOffset;
 			Builder.callback = callback;
-			var op = SceneManager.LoadSceneAsync("Battle", LoadSceneMode.Additive);
-			return op;
+			return SceneManager.LoadSceneAsync("Battle", LoadSceneMode.Additive);
 		}
 
 		System.Collections.IEnumerator Start() {
@@ -452,8 +451,7 @@ namespace TORVAVIA {
 					}
 				}
 			}
-			var result = board.ComputeDistancesFrom(new Point2(x, y), range);
-			return result;
+			return board.ComputeDistancesFrom(new Point2(x, y), range);
 		}
 		public HashSet<Point2> ComputeMoveRange(out DistanceMap<Point2> distanceMap, Battles.Unit unit, MoveAbility ability) {
 			var status = unit.ComputeStatus();

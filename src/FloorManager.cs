@@ -50,7 +50,7 @@ public class loopScript : MonoBehaviour
     {
         // Each cycle spawns one effect, destroys it after loopTimeLimit seconds, then restarts.
         // The loop itself keeps at most one instance alive.
-        GameObject effectPlayer = Instantiate(chosenEffect, transform.position, transform.rotation) as GameObject;
+        GameObject effectPlayer = Instantiate(chosenEffect, transform.position, transform.rotation);
         yield return new WaitForSeconds(loopTimeLimit);
         Destroy(effectPlayer);
         PlayEffect(); // This means the effect will loop when at least one was played.

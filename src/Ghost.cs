@@ -116,8 +116,6 @@ namespace TORVAVIA
 
             var enableAbilityLevelUppedCounts = enableAbilityLevelUppedCountBuffer;
 
-            var abilityTreeSheet = this.Job ? this.Job.AbilityTreeSheet : null;
-
             foreach (var uppedCount in AbilityLevelUppedCounts)
             {
                 var ability = uppedCount.GetAbility();

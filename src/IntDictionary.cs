@@ -20,7 +20,6 @@ namespace TORVAVIA
 
 		public IntDictionary(Dictionary<T, int> source)
 		{
-			this.dictionary = new Dictionary<T, int>();
 			this.dictionary = new Dictionary<T, int>(source);
 		}
 

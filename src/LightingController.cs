@@ -112,7 +112,7 @@ namespace TORVAVIA
             /// </summary>
             public static LightStatus Add(LightStatus a, LightStatus b)
             {
-                var c = new LightStatus
+                return new LightStatus
                 {
                     ambient = a.ambient * b.ambient,
                     directionalLightIntensity = Mathf.Max(a.directionalLightIntensity, b.directionalLightIntensity),
@@ -120,8 +120,6 @@ namespace TORVAVIA
                     pointLightIntensity = Mathf.Max(a.pointLightIntensity, b.pointLightIntensity),
                     pointLightColor = ColorUtil.Max(a.pointLightColor, b.pointLightColor)
                 };
-
-                return c;
             }
 
             /// <summary>
