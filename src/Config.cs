@@ -13,7 +13,7 @@ namespace TORVAVIA
         public float soundVolume = 0.5f;
 
         /// <summary>音声の表記方法</summary>
-        public string language = "jpn";
+        public string language = Constants.Language.Japanese;
 
 
         /// <summary>
@@ -29,11 +29,11 @@ namespace TORVAVIA
             // Any system language other than Japanese becomes English.
             if (Application.systemLanguage == SystemLanguage.Japanese)
             {
-                config.language = "jpn";
+                config.language = Constants.Language.Japanese;
             }
             else
             {
-                config.language = "eng";
+                config.language = Constants.Language.English;
             }
             return config;
         }

@@ -63,9 +63,9 @@ namespace TORVAVIA
 			seVolume.onValueChanged.AddListener(OnChangedSeVolume);
 
 			// Any language value other than "eng" or "jpn" leaves both toggles off.
-			languageIsEnglish.isOn = SystemData.Config.language == "eng";
+			languageIsEnglish.isOn = SystemData.Config.language == Constants.Language.English;
 			languageIsEnglish.onValueChanged.AddListener(OnChangedLanguageIsEnglish);
-			languageIsJapanese.isOn = SystemData.Config.language == "jpn";
+			languageIsJapanese.isOn = SystemData.Config.language == Constants.Language.Japanese;
 			languageIsJapanese.onValueChanged.AddListener(OnChangedLanguageIsJapanese);
 
 			ignoreChangeEvent = false;
@@ -121,7 +121,7 @@ namespace TORVAVIA
 			// so a toggle group switch applies once.
 			if(value)
 			{
-				SystemData.Config.language = "jpn";
+				SystemData.Config.language = Constants.Language.Japanese;
 				SystemData.Config.Apply();
 				Localization.ForceRefresh();
 			}
@@ -135,7 +135,7 @@ namespace TORVAVIA
 
 			if(value)
 			{
-				SystemData.Config.language = "eng";
+				SystemData.Config.language = Constants.Language.English;
 				SystemData.Config.Apply();
 				Localization.ForceRefresh();
 			}
@@ -151,8 +151,8 @@ namespace TORVAVIA
 			SystemData.Config.Apply();
 			bgmVolume.value = SystemData.Config.bgmVolume;
 			seVolume.value = SystemData.Config.soundVolume;
-			languageIsEnglish.isOn = SystemData.Config.language == "eng";
-			languageIsJapanese.isOn = SystemData.Config.language == "jpn";
+			languageIsEnglish.isOn = SystemData.Config.language == Constants.Language.English;
+			languageIsJapanese.isOn = SystemData.Config.language == Constants.Language.Japanese;
 			Localization.ForceRefresh();
 			ignoreChangeEvent = false;
 		}

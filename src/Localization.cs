@@ -8,7 +8,7 @@ namespace TORVAVIA
 		/// <summary>
 		/// "jpn" or "eng"; Config.Apply sets it.
 		/// </summary>
-		public static string CurrentLanguage { get; set; } = "jpn";
+		public static string CurrentLanguage { get; set; } = Constants.Language.Japanese;
 
 		/// <summary>
 		/// The text for the key (the key itself when there is none), with each placeholder of the
