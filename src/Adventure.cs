@@ -75,7 +75,7 @@ namespace TORVAVIA
 			Builder = new Builder();
 			Builder.prefab = prefab;
 			Builder.callback = callback;
-			return SceneManager.LoadSceneAsync("Adventure", LoadSceneMode.Additive);
+			return SceneManager.LoadSceneAsync(Constants.AdventureSceneName, LoadSceneMode.Additive);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace TORVAVIA
 		/// </summary>
 		public override bool OnButtonUp(string button)
 		{
-			if (button == "Cancel" && this.Button.interactable)
+			if (button == Constants.Button.Cancel && this.Button.interactable)
 			{
 				this.Button.onClick.Invoke();
 				return true;

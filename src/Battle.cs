@@ -66,7 +66,7 @@ namespace TORVAVIA {
 			Builder.IsSimulate = isSimulate;
 			Builder.EnemyLevelOffset = enemyLevelOffset;
 			Builder.callback = callback;
-			return SceneManager.LoadSceneAsync("Battle", LoadSceneMode.Additive);
+			return SceneManager.LoadSceneAsync(Constants.BattleSceneName, LoadSceneMode.Additive);
 		}
 
 		System.Collections.IEnumerator Start() {

@@ -52,7 +52,7 @@ namespace TORVAVIA
 				// The result handler runs before the battle scene is hidden, so
 				// Battle.Instance.Context can still be read.
 				if(callback != null) callback(a, Battle.Instance.Context);
-				var scene = SceneManager.GetSceneByName("Battle");
+				var scene = SceneManager.GetSceneByName(Constants.BattleSceneName);
 				SwitchSceneFading.DisableAllObjects(scene);
 				SceneManager.SetActiveScene(sceneGameObject.scene);
 				foreach(var obj in sceneGameObject.scene.GetRootGameObjects())
@@ -78,7 +78,7 @@ namespace TORVAVIA
 			{
 				yield return null;
 			}
-			yield return SceneManager.UnloadSceneAsync("Battle");
+			yield return SceneManager.UnloadSceneAsync(Constants.BattleSceneName);
 			// Unloads assets the battle left behind once its scene is gone.
 			yield return Resources.UnloadUnusedAssets();
 		}

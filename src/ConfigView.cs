@@ -70,7 +70,7 @@ namespace TORVAVIA
 
 			ignoreChangeEvent = false;
 
-			versionLabel.text = "demo version 0.01";
+			versionLabel.text = Constants.Version;
 
 			var versionRequest = new VersionRequest();
 			// The version check runs only after the controls are ready, so the screen works while

@@ -27,7 +27,7 @@ namespace TORVAVIA
             this.PartyGhosts = new List<Ghost>();
             // Five fixed battle slots. An empty slot is null, and Serialize writes it as a JSON
             // null so slot positions survive a round trip.
-            this.BattleSlaves = new Ghost[5];
+            this.BattleSlaves = new Ghost[Constants.MaxBattleMemberSlaveCount];
             this.ClearedChapters = new HashSet<ChapterType>();
             this.PlayLog = new PlayLog();
             this.BoughtStatusUpArticleCounts = new IntDictionary<StatusType>();

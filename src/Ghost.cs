@@ -320,9 +320,9 @@ namespace TORVAVIA
 
             // Every 100 experience gives one level and one point for the current job; e.g. 250
             // experience gives 2 levels and leaves 50.
-            while (Experience >= 100)
+            while (Experience >= Constants.ExperienePerLevel)
             {
-                Experience -= 100;
+                Experience -= Constants.ExperienePerLevel;
                 Level++;
                 UnlockAbilityPoints[Job]++;
             }

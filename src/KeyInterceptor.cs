@@ -20,7 +20,7 @@ namespace TORVAVIA
 
 		public override bool OnButtonUp(string button)
 		{
-			if (button == "Cancel" && this.onPressedBackKey != null && this.onPressedBackKey.GetPersistentEventCount() > 0)
+			if (button == Constants.Button.Cancel && this.onPressedBackKey != null && this.onPressedBackKey.GetPersistentEventCount() > 0)
 			{
 				this.onPressedBackKey.Invoke();
 				return true;
