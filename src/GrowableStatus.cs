@@ -41,37 +41,37 @@ namespace TORVAVIA {
 		/// </summary>
 		public UnitStatus ComputeStatus(GrowType growType, int level, int equipmentSlotCount, int rank) {
 			//レベル係数
-			float hpB, mpB, attackB, magicB, agileB;
+			float hpB, mpB, attackB, mpGainB;
 			//成長の速さ。タイプの場合は大体成長速度が1.3倍
 			if (growType == GrowType.Slow) {
-				hpB = 22.8f;
+				attackB = 22.8f;
 				mpB = 120f;
-				agileB = 12f;
-				attackB = 200f;
+				hpB = 12f;
+				mpGainB = 200f;
 			} else {
-				hpB = 15.2f;
+				attackB = 15.2f;
 				mpB = 100f;
-				agileB = 8f;
-				attackB = 200f;
+				hpB = 8f;
+				mpGainB = 200f;
 			}
 
 			var ret = new UnitStatus();
 			// Slow growth uses 12 here, so hp 100 at level 13 gives floor(100*24/12) = 200; normal
 			// uses 8, giving 250.
-			ret.BaseStatus[StatusType.HP] = Mathf.FloorToInt(this.hp * (level + agileB - 1) / agileB);
+			ret.BaseStatus[StatusType.HP] = Mathf.FloorToInt(this.hp * (level + hpB - 1) / hpB);
 			// Integer steps run first, so mp below 4 contributes zero after the 30/100 scaling.
 			ret.BaseStatus[StatusType.MP] = Mathf.FloorToInt(this.mp * 30 / 100 * (level + mpB - 1) / mpB);
 			// mpGain is cut to a tenth with integer division, so values under 10 give zero.
-			ret.BaseStatus[StatusType.MP回復] = Mathf.FloorToInt(this.mpGain * 10 / 100 * (level + attackB - 1) / attackB);
+			ret.BaseStatus[StatusType.MP回復] = Mathf.FloorToInt(this.mpGain * 10 / 100 * (level + mpGainB - 1) / mpGainB);
 			//装備の数によって攻撃を調整
 			var weaponCorrection = equipmentSlotCount == 0 ? 1 : 2;
 			var armorCorrection = equipmentSlotCount == 0 ? 1 : 3;
 			// Attack is two thirds of the scaled value, e.g. 30 at level 1 gives 20 before the
 			// slot correction.
-			ret.BaseStatus[StatusType.攻撃] = Mathf.FloorToInt(this.attack * (level + hpB - 1) / hpB / 3 * 2 / weaponCorrection);
-			ret.BaseStatus[StatusType.魔攻] = Mathf.FloorToInt(this.magic * (level + hpB - 1) / hpB / 3 * 2);
-			ret.BaseStatus[StatusType.防御] = Mathf.FloorToInt(this.defense * (level + hpB - 1) / hpB / 3 * 2 / 2 / armorCorrection);
-			ret.BaseStatus[StatusType.魔防] = Mathf.FloorToInt(this.magicDefense * (level + hpB - 1) / hpB / 3 * 2 / 2);
+			ret.BaseStatus[StatusType.攻撃] = Mathf.FloorToInt(this.attack * (level + attackB - 1) / attackB / 3 * 2 / weaponCorrection);
+			ret.BaseStatus[StatusType.魔攻] = Mathf.FloorToInt(this.magic * (level + attackB - 1) / attackB / 3 * 2);
+			ret.BaseStatus[StatusType.防御] = Mathf.FloorToInt(this.defense * (level + attackB - 1) / attackB / 3 * 2 / 2 / armorCorrection);
+			ret.BaseStatus[StatusType.魔防] = Mathf.FloorToInt(this.magicDefense * (level + attackB - 1) / attackB / 3 * 2 / 2);
 			// Agility is offset by 400, so a growth of 0 still gives 100 at level 1.
 			ret.BaseStatus[StatusType.敏捷] = Mathf.FloorToInt((this.agile + 400) * (level + mpB - 1) / mpB / 4);
 
