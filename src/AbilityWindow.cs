@@ -66,8 +66,8 @@ namespace TORVAVIA
 					}
 					else
 					{
-						int consumeCount = 4 - user.ConsumedArticleCounts[engageAbility.ConsumeArticle];
-						sb.AppendLine(Localization.Get("AbilityWindow.ItemCount", "{value}", consumeCount.ToString()));
+						int remainingCount = 4 - user.ConsumedArticleCounts[engageAbility.ConsumeArticle];
+						sb.AppendLine(Localization.Get("AbilityWindow.ItemCount", "{value}", remainingCount.ToString()));
 					}
 				}
 

@@ -28,12 +28,12 @@ namespace TORVAVIA
             var value = Mathf.Atan2(b, a) * Mathf.Rad2Deg;
 
             // index
-            var indexed = 360f / billboardCount;
+            var sectorWidth = 360f / billboardCount;
             // Sectors are 360/billboardCount degrees wide; offset moves them half a sector so
             // sector 0 is centred on 0. With 8 sectors, 30 degrees gives 0, or 1 with offset.
             if (offset)
             {
-                value += indexed / 2;
+                value += sectorWidth / 2;
                 if (value > 360)
                 {
                     value -= 360;
@@ -44,7 +44,7 @@ namespace TORVAVIA
                 value += 360;
             }
 
-            return (int)(value / indexed);
+            return (int)(value / sectorWidth);
         }
     }
 }

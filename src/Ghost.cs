@@ -207,7 +207,7 @@ namespace TORVAVIA
         {
             // Works on a copy so passive abilities granted by the status are counted as learned
             // without changing the saved counts.
-            var dummy = new Dictionary<Ability, int>(this.AbilityLevelUppedCounts);
+            var levelUppedCounts = new Dictionary<Ability, int>(this.AbilityLevelUppedCounts);
 
             // Rank does not affect this, so 0 is passed.
             var us = Shell.ComputeStatus(Level, 0, Job);//rankは影響しないので0指定
@@ -216,19 +216,19 @@ namespace TORVAVIA
             foreach (var ability in us.Abilities)
             {
                 int currentLevelUppedCount;
-                if (dummy.TryGetValue(ability.initialLevelAbility, out currentLevelUppedCount))
+                if (levelUppedCounts.TryGetValue(ability.initialLevelAbility, out currentLevelUppedCount))
                 {
                     if (currentLevelUppedCount < ability.levelUppedCount)
-                        dummy[ability.initialLevelAbility] = ability.levelUppedCount;
+                        levelUppedCounts[ability.initialLevelAbility] = ability.levelUppedCount;
                 }
                 else
                 {
-                    dummy[ability.initialLevelAbility] = ability.levelUppedCount;
+                    levelUppedCounts[ability.initialLevelAbility] = ability.levelUppedCount;
                 }
             }
 
             // Job is dereferenced without a check, so this requires a job to be set.
-            Job.AbilityTreeSheet.ComputeUnlockableAbilities(dummy, passiveAbilities, out nodeStateMap);
+            Job.AbilityTreeSheet.ComputeUnlockableAbilities(levelUppedCounts, passiveAbilities, out nodeStateMap);
         }
 
         public Dictionary<string, object> Serialize()

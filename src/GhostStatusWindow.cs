@@ -319,8 +319,8 @@ namespace TORVAVIA
 				if (ability.VisibleInStatusView)
 				{
 					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.abilityItemPrefab, this.abilityListWindow.content, false);
-					GhostStatusAbilityItem component = gameObject.GetComponent<GhostStatusAbilityItem>();
-					component.Set(ability, delegate(Ability a)
+					GhostStatusAbilityItem item = gameObject.GetComponent<GhostStatusAbilityItem>();
+					item.Set(ability, delegate(Ability a)
 					{
 						this.abilityWindow.Set(a, unit, null);
 					});
