@@ -56,9 +56,9 @@ namespace TORVAVIA
                 // 指定したアニメーション時間の経過前なら、アニメーションさせない対象の文字として非表示にしておく
                 if (localTime < 0) {
                     for (int j = 0; j < VertexCountPerChar; j++) {
-                        var vertex = list[i * 6 + j];
+                        var vertex = list[i * VertexCountPerChar + j];
                         vertex.color = Color.clear;
-                        list[i * 6 + j] = vertex;
+                        list[i * VertexCountPerChar + j] = vertex;
                     }
                 } else if (localTime < popDuration) {
                     var t = localTime / popDuration;
@@ -66,9 +66,9 @@ namespace TORVAVIA
                     // 0.5. Example: 40 units high at 0.2 s of a 0.4 s pop.
                     var v = -t * (t - 1f) * popLength * 4;
                     for (var j = 0; j < VertexCountPerChar; j++) {
-                        var vertex = list[i * 6 + j];
+                        var vertex = list[i * VertexCountPerChar + j];
                         vertex.position.y += v;
-                        list[i * 6 + j] = vertex;
+                        list[i * VertexCountPerChar + j] = vertex;
                     }
                 }
                 // アニメーション終了後は何もしない

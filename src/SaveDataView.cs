@@ -71,8 +71,8 @@ namespace TORVAVIA
 			gameObject.SetActive(true);
 			// There are always 26 slots, and Refresh walks this same array, so it needs Show to
 			// have run first.
-			items = new SaveDataViewItem[26];
-			for(int i = 0; i < 26; ++i)
+			items = new SaveDataViewItem[SaveData.FileCount];
+			for(int i = 0; i < SaveData.FileCount; ++i)
 			{
 				// The index is copied into a local so each button's closure keeps its own slot.
 				int slot = i;
