@@ -48,10 +48,9 @@ namespace TORVAVIA
 			{
 				// Copied so each listener keeps its own index instead of the loop variable.
 				int index = i;
-				Button component;
-				component = UnityEngine.Object.Instantiate<GameObject>(this.buttonPrefab, this.window).GetComponent<Button>();
-				component.GetComponentInChildren<Text>().text = buttons[i];
-				component.onClick.AddListener(delegate
+				Button button = UnityEngine.Object.Instantiate<GameObject>(this.buttonPrefab, this.window).GetComponent<Button>();
+				button.GetComponentInChildren<Text>().text = buttons[i];
+				button.onClick.AddListener(delegate
 				{
 					// The dialog is destroyed before the callback, so a callback can open another
 					// dialog without two being active.

@@ -25,9 +25,9 @@ namespace TORVAVIA
 		/// </summary>
 		public static void Create(string caption, string submitText, string cancelText, string originalText, Action<string> callback)
 		{
-			GameObject original = Resources.Load<GameObject>("View/SetNameView");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-			gameObject.GetComponent<SetNameView>().Show(caption, submitText, cancelText, originalText, callback);
+			GameObject prefab = Resources.Load<GameObject>("View/SetNameView");
+			GameObject view = UnityEngine.Object.Instantiate<GameObject>(prefab);
+			view.GetComponent<SetNameView>().Show(caption, submitText, cancelText, originalText, callback);
 		}
 
 		private void Show(string caption, string submitText, string cancelText, string originalText, Action<string> callback)

@@ -644,7 +644,7 @@ namespace TORVAVIA
                             continue;
                         }
 
-                        var isntantied = false;
+                        var appended = false;
                         // Batch is a struct, so the modified copy must be written back into the
                         // list or the growth is lost.
                         for (var i = 0; i < scalableBatches.Count; i++)
@@ -653,11 +653,11 @@ namespace TORVAVIA
                             if (batch.TryAppend(tile, x, y))
                             {
                                 scalableBatches[i] = batch;
-                                isntantied = true;
+                                appended = true;
                                 break;
                             }
                         }
-                        if (isntantied) continue;
+                        if (appended) continue;
 
                         {
                             var batch = new Batch()

@@ -429,8 +429,8 @@ namespace TORVAVIA
 				// 上位互換がセットされている場合は最新の特技に切り替えて、同じ特技を覚える
 				int index = this.Abilities.FindIndex(a => a.initialLevelAbility == ab.initialLevelAbility);
 				if (index >= 0) {
-					Ability ab0 = this.Abilities[index];
-					if (ab0.levelUppedCount < ab.levelUppedCount) {
+					Ability learned = this.Abilities[index];
+					if (learned.levelUppedCount < ab.levelUppedCount) {
 						this.Abilities[index] = ab;
 					}
 				} else {
