@@ -25,7 +25,7 @@ namespace TORVAVIA
         {
             // Root canvas, so nested canvases are compared by the canvas that actually sorts them.
             var canvas = transform.GetComponentInParent<Canvas>().rootCanvas;
-            var position = GetHierarchyPosition(canvas.transform, transform.transform);
+            var position = GetHierarchyPosition(canvas.transform, transform);
             return new Order { rootCanvas = canvas, position = position };
         }
 

@@ -25,8 +25,7 @@ namespace TORVAVIA
 			// The GUID is written only on first launch, so later runs keep the same value.
 			if (!Prefs.HasKey("guid"))
 			{
-				var str = Guid.NewGuid().ToString();
-				Prefs.SetString("guid", str);
+				Prefs.SetString("guid", Guid.NewGuid().ToString());
 				Prefs.Save();
 			}
 
