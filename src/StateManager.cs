@@ -1,171 +1,117 @@
 using System.Collections.Generic;
 using System.Linq;
-using TORVAVIA.Battles;
+using UnityEngine;
 
-namespace TORVAVIA {
-	public class APBreak : State {
-		public override string DisplayName {
-			get {
-				return "行動値減少";
+namespace TORVAVIA
+{
+	public class StateManager
+	{
+		public Dictionary<DurableState, StateStatus> states = new Dictionary<DurableState, StateStatus>();
+
+		public void Clear()
+		{
+			// Entries are copied with ToArray before removal because a dictionary cannot be
+			// changed while it is being enumerated.
+			var matured = states.Where(a => !a.Value.Immortal).ToArray();
+			foreach (var pair in matured)
+			{
+				states.Remove(pair.Key);
 			}
 		}
 
-		public override StateTypes Type {
-			get { return StateTypes.Debuff; }
-		}
-
-		public override void BeforeExecuteDamage(Unit target, Dictionary<string,object> args) {
-		}
-
-		public override void OnCreated(Unit target, Dictionary<string, object> args) {
-			// Strength comes from args["value"], 1 when absent.
-			var value = args.TryGetValue("value", 1f);
-			// Action points are clamped so they never drop below zero.
-			target.ActionPoint = UnityEngine.Mathf.Max(0, target.ActionPoint - value);
-		}
-
-		public override float GetHarmScore(Unit target, Dictionary<string, object> args) {
-			var value = args.TryGetValue("value", 1f);
-			// Harm only counts the points actually removable, so a unit with none scores zero.
-			var point = UnityEngine.Mathf.Min(target.ActionPoint, value);
-			return point * 0.2f;
-		}
-
-		public override string BuildLabel(Dictionary<string, object> args) {
-			return this.DisplayName;
-		}
-	}
-
-	public class APUp : State {
-		public override string DisplayName {
-			get {
-				return "行動値増加";
+		public void RemoveAllHarmStates()
+		{
+			var matured = states.Where(a => a.Key.Harm && !a.Value.Immortal).ToArray();
+			foreach (var pair in matured)
+			{
+				states.Remove(pair.Key);
 			}
 		}
 
-		public override StateTypes Type {
-			get { return StateTypes.Buff; }
-		}
-
-		public override void BeforeExecuteDamage(Unit target, Dictionary<string, object> args) {
-		}
-
-		public override void OnCreated(Unit target, Dictionary<string, object> args) {
-			var value = args.TryGetValue("value", 1f);
-			target.ActionPoint += value;
-		}
-
-		public override float GetHarmScore(Unit target, Dictionary<string, object> args) {
-			return 0;
-		}
-
-		public override string BuildLabel(Dictionary<string, object> args) {
-			return this.DisplayName;
-		}
-	}
-
-	public class Cure : State {
-		public override string DisplayName {
-			get {
-				return "キュア";
+		public void RemoveAllHarmlessStates()
+		{
+			var matured = states.Where(a => !a.Key.Harm && !a.Value.Immortal).ToArray();
+			foreach (var pair in matured)
+			{
+				states.Remove(pair.Key);
 			}
 		}
 
-		public override StateTypes Type {
-			get { return StateTypes.Buff; }
+		public void Append(DurableState durableState, bool permanent)
+		{
+			if (durableState != null) {
+				StateStatus status = null;
+				// Reapplying an existing state keeps its status, and only resets the count if the
+				// state asks for it.
+				if (!states.TryGetValue(durableState, out status))
+				{
+					status = new StateStatus();
+					states[durableState] = status;
+				}
+
+				if(durableState.ResetTurnCountWhenOverwrite)
+				{
+					status.TurnCount = 0;
+				}
+				// Permanent is sticky: once set by any append, later non-permanent appends do not
+				// clear it.
+				status.Permanent |= permanent;
+			}
 		}
 
-		public override void BeforeExecuteDamage(Unit target, Dictionary<string, object> args) {
-		}
+		/// <summary>ターンを加算する</summary>
+		/// <param name="removedStates">切れたステート</param>
+		public void IncreaseTurn(out List<DurableState> removedStates)
+		{
+			removedStates = new List<DurableState>();
 
-		public override void OnCreated(Unit target, Dictionary<string, object> args) {
-			target.stateManager.RemoveAllHarmStates();
-		}
+			foreach (var pair in states)
+			{
+				// Every state's count advances, even permanent or immortal ones; only expiry is
+				// skipped.
+				pair.Value.TurnCount++;
 
-		public override float GetHarmScore(Unit target, Dictionary<string, object> args) {
-			var harmStatesScore = 0f;
-			// Sums negated scores of removable harmful states, so more debuffs cured gives a lower
-			// value; immortal states are skipped as they are not removed.
-			foreach(var a in target.stateManager.states) {
-				if(a.Value.Immortal) {
+				if (pair.Key.Permanent || pair.Value.Permanent)
+				{
 					continue;
 				}
-				if(a.Key.HarmScore > 0) {
-					harmStatesScore += -a.Key.HarmScore;
-				}
-			}
-			return harmStatesScore;
-		}
 
-		public override string BuildLabel(Dictionary<string, object> args) {
-			return this.DisplayName;
-		}
-	}
-
-	public class Death : State {
-		public override string DisplayName {
-			get {
-				return "即死";
-			}
-		}
-
-		public override StateTypes Type {
-			get { return StateTypes.Death; }
-		}
-
-		public override void BeforeExecuteDamage(Unit target, Dictionary<string,object> args) {
-		}
-
-		public override void OnCreated(Unit target, Dictionary<string, object> args) {
-			// Life points are cleared before full-HP damage so the unit cannot survive the hit.
-			target.SetLPZero();
-			target.ExecuteDamage(target.HP);
-		}
-
-		public override float GetHarmScore(Unit target, Dictionary<string, object> args) {
-			return 1f;
-		}
-
-		public override string BuildLabel(Dictionary<string, object> args) {
-			return this.DisplayName;
-		}
-	}
-
-	public class Dispel : State {
-		public override string DisplayName {
-			get {
-				return "ディスペル";
-			}
-		}
-
-		public override StateTypes Type {
-			get { return StateTypes.Debuff; }
-		}
-
-		public override void BeforeExecuteDamage(Unit target, Dictionary<string, object> args) {
-		}
-
-		public override void OnCreated(Unit target, Dictionary<string, object> args) {
-			target.stateManager.RemoveAllHarmlessStates();
-		}
-
-		public override float GetHarmScore(Unit target, Dictionary<string, object> args) {
-			var harmlessStatesScore = 0f;
-			foreach(var a in target.stateManager.states) {
-				if(a.Value.Immortal) {
+				if (pair.Value.Immortal)
+				{
 					continue;
 				}
-				// States scoring zero or below count as harmless; negating their scores gives the
-				// value of stripping them.
-				if(a.Key.HarmScore <= 0) {
-					harmlessStatesScore += -a.Key.HarmScore;
+
+				// With a duration of 3, the state is removed on the third increase after its count
+				// was reset.
+				int restDurationTurnCount = pair.Key.DurationTurnCount - pair.Value.TurnCount;
+				if (restDurationTurnCount <= 0)
+				{
+					removedStates.Add(pair.Key);
 				}
 			}
-			return harmlessStatesScore;
+
+			// Removal happens after the loop, because the dictionary cannot change during its own
+			// enumeration.
+			foreach (var removedState in removedStates)
+			{
+				states.Remove(removedState);
+			}
 		}
 
-		public override string BuildLabel(Dictionary<string, object> args) {
-			return this.DisplayName;
+		/// <summary>ターンが終了する</summary>
+		public void FinishTurn()
+		{
+			var matured = states.Where(a => a.Key.ShouldRemoveOnFinishTurn && !a.Value.Immortal).ToArray();
+			foreach (var pair in matured)
+			{
+				states.Remove(pair.Key);
+			}
+		}
+
+		public bool Contains(StateTypes types)
+		{
+			// True if any held state shares at least one flag with types.
+			return states.Any(a => (a.Key.Type & types) != 0);
 		}
 	}
 }
