@@ -87,12 +87,12 @@ namespace TORVAVIA.AbilityEffects
 								}
 								break;
 							case PositionType.SubjectFoot:
-								var obj2 = Instantiate(prefab, parameter.Subject.FootPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj2, null } };
+								var subjectFootEffect = Instantiate(prefab, parameter.Subject.FootPosition + offset, Quaternion.identity);
+								toDic = new Dictionary<GameObject, Unit>() { { subjectFootEffect, null } };
 								break;
 							case PositionType.SubjectPivot:
-								var obj3 = Instantiate(prefab, parameter.Subject.PivotPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj3, null } };
+								var subjectPivotEffect = Instantiate(prefab, parameter.Subject.PivotPosition + offset, Quaternion.identity);
+								toDic = new Dictionary<GameObject, Unit>() { { subjectPivotEffect, null } };
 								break;
 							case PositionType.Ground:
 								var fieldHeight = Battle.Instance.BattleField.Height;
@@ -107,15 +107,15 @@ namespace TORVAVIA.AbilityEffects
 										break;
 									}
 								}
-								var position3 = StageUtil.GetUnitFootPosition(parameter.targetCell.x, groundY);
+								var groundPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, groundY);
 
-								var obj4 = Instantiate(prefab, position3 + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj4, null } };
+								var groundEffect = Instantiate(prefab, groundPosition + offset, Quaternion.identity);
+								toDic = new Dictionary<GameObject, Unit>() { { groundEffect, null } };
 								break;
 							case PositionType.CellBottom:
-								var position5 = StageUtil.GetUnitFootPosition(parameter.targetCell.x, parameter.targetCell.y);
-								var obj5 = Instantiate(prefab, position5 + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj5, null } };
+								var cellBottomPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, parameter.targetCell.y);
+								var cellBottomEffect = Instantiate(prefab, cellBottomPosition + offset, Quaternion.identity);
+								toDic = new Dictionary<GameObject, Unit>() { { cellBottomEffect, null } };
 								break;
 							default:
 								Debug.LogError("wrong position type");
@@ -126,8 +126,8 @@ namespace TORVAVIA.AbilityEffects
 						{
 							// Final scale multiplies component-wise, e.g. scale (2,1,1) on a
 							// prefab scaled (0.5,0.5,0.5) gives (1,0.5,0.5).
-							var co = scale;
-							co.Scale(prefab.transform.localScale);
+							var finalScale = scale;
+							finalScale.Scale(prefab.transform.localScale);
 
 							foreach (var effect in toDic)
 							{
@@ -168,7 +168,7 @@ namespace TORVAVIA.AbilityEffects
 									effect.Key.transform.forward = forward;
 								}
 
-								effect.Key.transform.localScale = co;
+								effect.Key.transform.localScale = finalScale;
 								foreach (var obj in effect.Key.GetComponents<AbilityEffectObject>())
 								{
 									obj.OnCreated(parameter);
