@@ -12,10 +12,6 @@ namespace TORVAVIA.AbilityEffects
 	/// </summary>
 	public class SimpleAbilityEffect : AbilityEffect
 	{
-		/// <summary>
-		/// One scheduled effect: spawns a prefab at a chosen place, then optionally shakes the
-		/// view, shakes color and punches the zoom.
-		/// </summary>
 		[Header("SimpleEffectAbility")]
 		[SerializeField] private Effect[] initialEffects;
 		[SerializeField] private float duration = 1;
@@ -33,6 +29,10 @@ namespace TORVAVIA.AbilityEffects
 		[SerializeField] private float[] flashTimes;
 		[SerializeField] private SoundEffect[] soundEffects;
 
+		/// <summary>
+		/// One scheduled effect: spawns a prefab at a chosen place, then optionally shakes the
+		/// view, shakes color and punches the zoom.
+		/// </summary>
 		[System.Serializable]
 		private class Effect
 		{
