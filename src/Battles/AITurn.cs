@@ -33,7 +33,7 @@ namespace TORVAVIA.Battles {
 			// Abilities are dropped when the AI use limit is reached, when they cannot be used in
 			// the current move or action state, or when an HP-based setting rejects them. What
 			// remains is sorted into summon, major or minor lists.
-			foreach (IActionAbility actionAbility in ((System.Collections.IEnumerable)status.Abilities).OfType<IActionAbility>()) {
+			foreach (IActionAbility actionAbility in status.Abilities.OfType<IActionAbility>()) {
 				var usableCountMap = this.Unit.Ghost.Shell.AbilityUsableCountByAIMap;
 				if (usableCountMap != null) {
 					int usedCount = this.Unit.UsedCounts[actionAbility];
@@ -50,7 +50,7 @@ namespace TORVAVIA.Battles {
 				if (this.Unit.Ghost.Shell.AIAbilitySettings != null) {
 					bool allowed = true;
 					foreach (Shell.AIAbilitySetting setting in this.Unit.Ghost.Shell.AIAbilitySettings) {
-						if ((UnityEngine.Object)setting.Ability == (UnityEngine.Object)ability && !setting.Judge(normalizedHP)) {
+						if (setting.Ability == ability && !setting.Judge(normalizedHP)) {
 							allowed = false;
 							break;
 						}
