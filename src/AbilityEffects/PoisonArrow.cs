@@ -35,7 +35,7 @@ namespace TORVAVIA.AbilityEffects
 			// every unit gets damage motions.
 			var target = parameter.damageResult.damages.First().Key;
 			Battle.Instance.EyeTarget.MoveTo(target.PivotPosition);
-			var arrow = Shoot.MoveArrow(arrowPrefab, parameter.Subject.PivotPosition, target.PivotPosition, poisonTrailPrefab, 4f);
+			Shoot.MoveArrow(arrowPrefab, parameter.Subject.PivotPosition, target.PivotPosition, poisonTrailPrefab, 4f);
 			yield return new WaitForSeconds(0.5f);
 
 			parameter.PlayDamageMotion();

@@ -622,8 +622,7 @@ namespace TORVAVIA.Battles
             {
                 p2 = StageUtil.GetCellPosition(x, y, 1, 1, Cells[x, y].HalfUp);
             }
-            var ret = Rect.MinMaxRect(p1.x, p1.y, p2.x, p2.y);
-            return ret;
+            return Rect.MinMaxRect(p1.x, p1.y, p2.x, p2.y);
         }
 
         public bool TryFindCellCollision(Vector3 worldPosition, out Point2 result)

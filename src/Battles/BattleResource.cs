@@ -34,8 +34,7 @@ namespace TORVAVIA.Battles
 		public ActiveCells CreateActiveCells()
 		{
 			var obj = Instantiate(activeCellsPrefab);
-			var component = obj.GetComponent<ActiveCells>();
-			return component;
+			return obj.GetComponent<ActiveCells>();
 		}
 
 		/// <summary>

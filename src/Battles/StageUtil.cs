@@ -54,8 +54,7 @@ namespace TORVAVIA.Battles {
 				q = Mathf.Lerp(0.5f, 1f, q);
 			}
 			// Each cell is 1.5 units square; cell (2,3) with p=q=0.5 is at (3.75, 5.25).
-			var v = new Vector3((i + p) * 1.5f, (j + q) * 1.5f, 0f);
-			return v;
+			return new Vector3((i + p) * 1.5f, (j + q) * 1.5f, 0f);
 		}
 
 		/// <summary>

@@ -220,8 +220,7 @@ namespace TORVAVIA.Battles
             // int overload of Random.Range excludes its max, hence full + 1.
             var full = Ghost.Shell.MoneyAtEnemy * (Ghost.Level + 9) / 10;
             var minValue = full / 2;
-            var value = Random.Range(minValue, full + 1);
-            return value;
+            return Random.Range(minValue, full + 1);
         }
 
         /// <summary>
