@@ -85,10 +85,10 @@ namespace TORVAVIA.Battles
             // ones are shown greyed out instead of being filtered out.
             var otherAbilities = abilities.Where(a => !(a is MoveAbility)).Where(a => !a.IsWaitAbility);
 
-            List<ICommandAbility> apAbilities = otherAbilities.Where(a => !a.UseActionPoint).ToList();
-            List<ICommandAbility> mpAbilities = otherAbilities.Where(a => a.UseActionPoint).ToList();
+            List<ICommandAbility> minorAbilities = otherAbilities.Where(a => !a.UseActionPoint).ToList();
+            List<ICommandAbility> majorAbilities = otherAbilities.Where(a => a.UseActionPoint).ToList();
 
-            foreach (var ability in apAbilities)
+            foreach (var ability in minorAbilities)
             {
                 bool enable = ability.IsEnable(unit, moved, usedMainAbility);
 
@@ -106,7 +106,7 @@ namespace TORVAVIA.Battles
                 item.Set(ability, cost, enable, OnSelectCommand);
             }
 
-            if (apAbilities.Count > 0)
+            if (minorAbilities.Count > 0)
             {
                 GameObject.Instantiate(separatorPrefab, scrollRect.content, false);
             }
@@ -125,7 +125,7 @@ namespace TORVAVIA.Battles
 
             GameObject.Instantiate(separatorPrefab, scrollRect.content, false);
 
-            foreach (var ability in mpAbilities)
+            foreach (var ability in majorAbilities)
             {
                 bool enable = ability.IsEnable(unit, moved, usedMainAbility);
 
@@ -246,7 +246,7 @@ namespace TORVAVIA.Battles
 
             // The cells in range are handed to SelectCell in the same argument position where
             // SelectMovePosition passes its selectable cells.
-            var ignoreCells = unit.Battle.BattleField.ComputeAbilityRange(unit, engageAbility);
+            var selectableCells = unit.Battle.BattleField.ComputeAbilityRange(unit, engageAbility);
 
             UnitAttackStatus attackStatus = new UnitAttackStatus(unit, engageAbility);
             if (engageAbility.area.Type == AreaType.Self)
@@ -289,7 +289,7 @@ namespace TORVAVIA.Battles
                 {
                     OnSelectTargetCell(engageAbility, a, submitted);
                 },
-                unit, true, ignoreCells, true, false, false, true);
+                unit, true, selectableCells, true, false, false, true);
 
                 // The maximum of the area grows with the unit's final 射程 stat.
                 selectCell.SetArea(engageAbility.area.Type, engageAbility.area.Min, engageAbility.area.GetMax(attackStatus.status.FinalStatus[StatusType.射程]));
