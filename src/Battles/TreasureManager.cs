@@ -64,33 +64,32 @@ namespace TORVAVIA.Battles
                 openedTreasures.Remove(pos);
             }
 
-            Treasure treasure2;
+            Treasure unopenedTreasure;
             // Drops onto a cell that already holds an unopened chest merge into it instead of
             // creating a second chest.
-            if (treasures.TryGetValue(pos, out treasure2))
+            if (treasures.TryGetValue(pos, out unopenedTreasure))
             {
                 if (articles != null)
                 {
-                    treasure2.Articles.AddRange(articles);
+                    unopenedTreasure.Articles.AddRange(articles);
                 }
-                treasure2.Money += money;
+                unopenedTreasure.Money += money;
             }
             else
             {
-                var itemObj = (battle.BattleField).transform;
-                var obj = UnityEngine.Object.Instantiate(BattleResource.Instance.TreasurePrefab, StageUtil.GetUnitFootPosition(spawnPosition.x, spawnPosition.y), Quaternion.identity, itemObj);
-                treasure2 = obj.GetComponent<Treasure>();
-                treasures.Add(pos, treasure2);
+                var obj = UnityEngine.Object.Instantiate(BattleResource.Instance.TreasurePrefab, StageUtil.GetUnitFootPosition(spawnPosition.x, spawnPosition.y), Quaternion.identity, battle.BattleField.transform);
+                unopenedTreasure = obj.GetComponent<Treasure>();
+                treasures.Add(pos, unopenedTreasure);
 
                 if (articles != null)
                 {
-                    treasure2.Articles.AddRange(articles);
+                    unopenedTreasure.Articles.AddRange(articles);
                 }
-                treasure2.Money += money;
+                unopenedTreasure.Money += money;
 
                 // The chest is created at the spawn cell and falls to the resolved land cell,
                 // which is also its dictionary key.
-                treasure2.TryFall(pos);
+                unopenedTreasure.TryFall(pos);
             }
 
             return true;
