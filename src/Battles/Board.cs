@@ -172,7 +172,7 @@ namespace TORVAVIA.Battles
 						var to = new Point2(node.x, i);
 						var from = new Point2(node.x, i + 1);
 						if(costs[to.x, to.y] == null) break;
-						downCost += GetCost(from, new Point2(0, -1));
+						downCost += GetCost(from, Point2.Down);
 						if(downCost > DownRange) break;
 						if(IsStoppableCell(to.x, to.y))
 						{
@@ -263,10 +263,10 @@ namespace TORVAVIA.Battles
 			var cost = costs[to.x, to.y].Value;
 			if(DirectionCostMap != null)
 			{
-				double cost2;
-				if(DirectionCostMap.TryGetValue(direction, out cost2))
+				double directionCost;
+				if(DirectionCostMap.TryGetValue(direction, out directionCost))
 				{
-					cost += cost2;
+					cost += directionCost;
 				}
 			}
 			return cost;
