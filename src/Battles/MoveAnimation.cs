@@ -58,30 +58,30 @@ namespace TORVAVIA.Battles
 
                     // Finds the next Land cell; when there is none, the motion jumps to the end of
                     // the route, passing any non-Land cells in one arc.
-                    var count = route.Count - 1;
+                    var toIndex = route.Count - 1;
                     for(int j = i + 1; j < route.Count; j++)
                     {
                         var c = route[j];
                         var cell = unit.Battle.BattleField.Cells[c.x, c.y];
                         if((cell.MoveType & CellTypes.Land) != 0)
                         {
-                            count = j;
+                            toIndex = j;
                             break;
                         }
                     }
 
-                    var toCell = route[count];
+                    var toCell = route[toIndex];
                     var u = (fromCell.y * 2 + (Battle.Instance.BattleField.Cells[fromCell.x, fromCell.y].HalfUp ? 1 : 0));
                     var v = (toCell.y * 2 + (Battle.Instance.BattleField.Cells[toCell.x, toCell.y].HalfUp ? 1 : 0));
-                    bool crand;
+                    bool slide;
 
                     // On a level sideways step, the motion is stretched over every following cell
                     // that keeps the same foot height and stays Land, so it plays as one slide
                     // instead of many hops.
-                    if((count == i + 1) && (u == v) && (fromCell.x != toCell.x))
+                    if((toIndex == i + 1) && (u == v) && (fromCell.x != toCell.x))
                     {
                         // 横に隣り合いながら、地面が続いている場合は同じ段差の間長めに動かす
-                        crand = true;
+                        slide = true;
                         for(int j = i + 1; j < route.Count; j++)
                         {
                             var p1 = StageUtil.GetUnitFootPosition(route[j].x, route[j].y);
@@ -97,25 +97,25 @@ namespace TORVAVIA.Battles
                                 break;
                             }
 
-                            count = j;
+                            toIndex = j;
                         }
 
-                        toCell = route[count];
+                        toCell = route[toIndex];
                     }
-                    else if((count == i + 1) && (Mathf.Abs(u - v) <= 1) && (fromCell.x != toCell.x))
+                    else if((toIndex == i + 1) && (Mathf.Abs(u - v) <= 1) && (fromCell.x != toCell.x))
                     {
                         // 横に隣り合っている場合は震わせない
-                        crand = true;
+                        slide = true;
                     }
                     else
                     {
-                        crand = false;
+                        slide = false;
                     }
 
-                    motions.Add(new MoveAnimation.Motion(fromCell, toCell, crand));
+                    motions.Add(new MoveAnimation.Motion(fromCell, toCell, slide));
 
                     // i jumps past the cells this motion already covered.
-                    i = count;
+                    i = toIndex;
                 }
             }
 
