@@ -200,9 +200,9 @@ namespace TORVAVIA.Battles {
         /// </summary>
         public List<Damage> GenerateDamages(out HashSet<Addition> additions, int count) {
             additions = new HashSet<Addition>();
-            foreach (var addition_ in Additions) {
-                if (addition_.PercentProbability > UnityEngine.Random.Range(0, 100)) {
-                    additions.Add(addition_.addition);
+            foreach (var additionBuilder in Additions) {
+                if (additionBuilder.PercentProbability > UnityEngine.Random.Range(0, 100)) {
+                    additions.Add(additionBuilder.addition);
                 }
             }
 
@@ -263,8 +263,8 @@ namespace TORVAVIA.Battles {
         /// Chance that at least one of hitCount hits lands: at 60% over 2 hits, 1 - 0.4² = 0.84.
         /// </summary>
         public float GetAnyProbability(int hitCount) {
-            var cycle = Mathf.Clamp(Accuracy / 100f, 0f, 1f);
-            return 1f - Mathf.Pow(1f - cycle, hitCount);
+            var hitProbability = Mathf.Clamp(Accuracy / 100f, 0f, 1f);
+            return 1f - Mathf.Pow(1f - hitProbability, hitCount);
         }
 
         private float CriticalBoost {
