@@ -118,12 +118,12 @@ namespace TORVAVIA.Battles
                 Unit unit = null;
                 if (!simulated)
                 {
-                    var x = (from a in actionPoints
-                             orderby a.Value descending, agilities[a.Key] descending
-                             select a).First();
-                    if (x.Value >= 1.0f)
+                    var highest = (from a in actionPoints
+                                   orderby a.Value descending, agilities[a.Key] descending
+                                   select a).First();
+                    if (highest.Value >= 1.0f)
                     {
-                        unit = x.Key;
+                        unit = highest.Key;
                     }
                     else
                     {
