@@ -59,9 +59,9 @@ namespace TORVAVIA.Battles {
 			var cell = cells[0];
 			var op = CreateFriend(cell, GameData.Instance.Summoner, true, true, 90f);
 			if (GameData.Instance.Ally != null) {
-				var cell2 = cell;
-				cell2.x -= 6;
-				this.CreateFriend(cell2, GameData.Instance.Ally, false, true, 90f);
+				var allyCell = cell;
+				allyCell.x -= 6;
+				this.CreateFriend(allyCell, GameData.Instance.Ally, false, true, 90f);
 			}
 			yield return op;
 			yield return new WaitForSeconds(1f);
@@ -82,9 +82,9 @@ namespace TORVAVIA.Battles {
 			// i+1 cells left of F1.
 			for (int i = 0; i < ghosts.Length; i++) {
 				if (ghosts[i] != null) {
-					var cell2 = cell;
-					cell2.x -= i + 1;
-					var op = this.CreateFriend(cell2, ghosts[i], false, false, 90f);
+					var slaveCell = cell;
+					slaveCell.x -= i + 1;
+					var op = this.CreateFriend(slaveCell, ghosts[i], false, false, 90f);
 					// Fades the summoned unit in from black to full color over 0.8 seconds.
 					Tween.Value(op.Unit.gameObject, 0.8f, true).From(0f).To(1f).Callback(a => {
 						op.Unit.Color = new Color(a, a, a, 1f);
