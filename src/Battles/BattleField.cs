@@ -159,7 +159,7 @@ namespace TORVAVIA.Battles
                 }
             }
 
-            var w = new CombineRect();
+            var walls = new CombineRect();
             cellRectContainer = new RectContainer();
             cellRectPositions = new Dictionary<Rect, Point2>();
             for (int x = 0; x < map.Width; x++)
@@ -175,17 +175,17 @@ namespace TORVAVIA.Battles
 
                     if (Cells[x, y].IsWall)
                     {
-                        w.Append(r);
+                        walls.Append(r);
                     }
                 }
             }
             // Wall rects are merged by CombineRect. The merged rects are used both for the
             // colliders and for line-of-sight checks in Ray.
-            wallRects = w.Rects;
+            wallRects = walls.Rects;
 
             yield return Ninja.JumpToUnity;
 
-            foreach (var rect in w.Rects)
+            foreach (var rect in walls.Rects)
             {
                 BattleResource.Instance.CreateTileCollider(rect, transform);
             }
