@@ -68,9 +68,9 @@ namespace TORVAVIA.Battles
             RefreshSprite();
         }
 
-        public void SetFocus(bool o)
+        public void SetFocus(bool focused)
         {
-            this.shadow.enabled = o;
+            this.shadow.enabled = focused;
         }
     }
 }
