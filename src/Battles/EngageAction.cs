@@ -39,9 +39,9 @@ namespace TORVAVIA.Battles {
 
         public DamageResult Execute() {
             BaseExecute();
-            foreach (var addition_ in engageResult.additions) {
-                var unit = addition_.Key;
-                foreach (var addition in addition_.Value) {
+            foreach (var unitAdditions in engageResult.additions) {
+                var unit = unitAdditions.Key;
+                foreach (var addition in unitAdditions.Value) {
                     // States may act on the unit before any damage is applied.
                     addition.State.BeforeExecuteDamage(unit, addition.Parameters);
                 }
@@ -154,15 +154,15 @@ namespace TORVAVIA.Battles {
             if (engageExpectation.attacker.ability != null) {
                 var ability = engageExpectation.attacker.ability;
                 if (ability.cellState != CellState.Default) {
-                    foreach (var kvp in area) {
+                    foreach (var cell in area) {
                         // Cell states are set only on land cells. Dispel resets them to Default.
-                        if (Unit.Battle.BattleField.Cells[kvp.x, kvp.y].MoveType != CellTypes.Land) {
+                        if (Unit.Battle.BattleField.Cells[cell.x, cell.y].MoveType != CellTypes.Land) {
                             continue;
                         }
                         if (ability.cellState == CellState.Dispel) {
-                            Unit.Battle.BattleField.Cells[kvp.x, kvp.y].State = CellState.Default;
+                            Unit.Battle.BattleField.Cells[cell.x, cell.y].State = CellState.Default;
                         } else {
-                            Unit.Battle.BattleField.Cells[kvp.x, kvp.y].State = ability.cellState;
+                            Unit.Battle.BattleField.Cells[cell.x, cell.y].State = ability.cellState;
                         }
                     }
                 }
