@@ -111,8 +111,8 @@ namespace TORVAVIA.Battles {
 			this.unit.Battle.UnitSummaryWindow.SetTarget(target);
 			this.unit.Battle.SetCurrentUnit(target);
 			if (target && this.unitMoveRangeCellObject) {
-				List<MoveAbility> routes;
-				var range = target.ComputeReachableRange(out routes);
+				List<MoveAbility> moveAbilities;
+				var range = target.ComputeReachableRange(out moveAbilities);
 				this.unitMoveRangeCellObject.Set(range.Keys, ActiveCells.Layer.Move);
 			}
 		}
