@@ -54,13 +54,13 @@ namespace TORVAVIA.Battles
                 {
                     // Of the paths with equal cost, a flier prefers the one over the fewest Land
                     // cells, and a walker the one over the most.
-                    var costs = distanceMap.ComputeAllRelayPointsTo(to);
-                    relayPoints = ArrayUtil.MinBy(costs, a => a.Count(cell => Battle.Instance.BattleField.Cells[cell.x, cell.y].MoveType == CellTypes.Land));
+                    var routes = distanceMap.ComputeAllRelayPointsTo(to);
+                    relayPoints = ArrayUtil.MinBy(routes, a => a.Count(cell => Battle.Instance.BattleField.Cells[cell.x, cell.y].MoveType == CellTypes.Land));
                 }
                 else
                 {
-                    var costs = distanceMap.ComputeAllRelayPointsTo(to);
-                    relayPoints = ArrayUtil.MaxBy(costs, a => a.Count(cell => Battle.Instance.BattleField.Cells[cell.x, cell.y].MoveType == CellTypes.Land));
+                    var routes = distanceMap.ComputeAllRelayPointsTo(to);
+                    relayPoints = ArrayUtil.MaxBy(routes, a => a.Count(cell => Battle.Instance.BattleField.Cells[cell.x, cell.y].MoveType == CellTypes.Land));
                 }
 
                 this.to = to;
