@@ -61,20 +61,20 @@ namespace TORVAVIA.AbilityEffects
 				{
 					if (prefab != null)
 					{
-						var toDic = new Dictionary<GameObject, Unit>();
+						var createdEffects = new Dictionary<GameObject, Unit>();
 						switch (position)
 						{
 							case PositionType.TargetPivots:
 								// TargetPivots and TargetFoots map each spawned object to its
 								// target unit; the other position types map to null.
-								toDic = parameter.CreateEffectsAtPivot(prefab, offset, skipWhenFailed, index);
+								createdEffects = parameter.CreateEffectsAtPivot(prefab, offset, skipWhenFailed, index);
 								break;
 							case PositionType.TargetFoots:
-								toDic = parameter.CreateEffectsAtFoot(prefab, offset, skipWhenFailed, index);
+								createdEffects = parameter.CreateEffectsAtFoot(prefab, offset, skipWhenFailed, index);
 								break;
 							case PositionType.Cell:
 								// SpriteStudio roots are created through the manager and ignore
-								// offset, angle and scale, because toDic stays empty for them.
+								// offset, angle and scale, because createdEffects stays empty for them.
 								if (prefab.GetComponent<Script_SpriteStudio_Root>())
 								{
 									var spriteStudio = parameter.Subject.Battle.SpriteStudioManager.Create(prefab);
@@ -82,17 +82,17 @@ namespace TORVAVIA.AbilityEffects
 								}
 								else
 								{
-									var obj = Instantiate(prefab, parameter.TargetCellPosition + offset, Quaternion.identity);
-									toDic = new Dictionary<GameObject, Unit>() { { obj, null } };
+									var cellEffect = Instantiate(prefab, parameter.TargetCellPosition + offset, Quaternion.identity);
+									createdEffects = new Dictionary<GameObject, Unit>() { { cellEffect, null } };
 								}
 								break;
 							case PositionType.SubjectFoot:
 								var subjectFootEffect = Instantiate(prefab, parameter.Subject.FootPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { subjectFootEffect, null } };
+								createdEffects = new Dictionary<GameObject, Unit>() { { subjectFootEffect, null } };
 								break;
 							case PositionType.SubjectPivot:
 								var subjectPivotEffect = Instantiate(prefab, parameter.Subject.PivotPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { subjectPivotEffect, null } };
+								createdEffects = new Dictionary<GameObject, Unit>() { { subjectPivotEffect, null } };
 								break;
 							case PositionType.Ground:
 								var fieldHeight = Battle.Instance.BattleField.Height;
@@ -110,26 +110,26 @@ namespace TORVAVIA.AbilityEffects
 								var groundPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, groundY);
 
 								var groundEffect = Instantiate(prefab, groundPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { groundEffect, null } };
+								createdEffects = new Dictionary<GameObject, Unit>() { { groundEffect, null } };
 								break;
 							case PositionType.CellBottom:
 								var cellBottomPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, parameter.targetCell.y);
 								var cellBottomEffect = Instantiate(prefab, cellBottomPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { cellBottomEffect, null } };
+								createdEffects = new Dictionary<GameObject, Unit>() { { cellBottomEffect, null } };
 								break;
 							default:
 								Debug.LogError("wrong position type");
 								break;
 						}
 
-						if (toDic != null)
+						if (createdEffects != null)
 						{
 							// Final scale multiplies component-wise, e.g. scale (2,1,1) on a
 							// prefab scaled (0.5,0.5,0.5) gives (1,0.5,0.5).
 							var finalScale = scale;
 							finalScale.Scale(prefab.transform.localScale);
 
-							foreach (var effect in toDic)
+							foreach (var effect in createdEffects)
 							{
 								if (effectAngle == EffectAngleType.Identity)
 								{
