@@ -27,8 +27,8 @@ namespace TORVAVIA.Battles
 
             // The exit target is read before the entry tween moves the banner, so it is 1000 left
             // of the resting position.
-            Vector3 pos2 = transform.localPosition;
-            pos2.x -= 1000;
+            Vector3 exitPos = transform.localPosition;
+            exitPos.x -= 1000;
             TaskManager.Instance.DelayOrder(
                 () =>
                 {
@@ -36,7 +36,7 @@ namespace TORVAVIA.Battles
                     // ends.
                     if (this)
                     {
-                        Tween.Move(gameObject, 0.2f, true).To(pos2).Local().OnFinished(() =>
+                        Tween.Move(gameObject, 0.2f, true).To(exitPos).Local().OnFinished(() =>
                         {
                             Destroy(gameObject);
                         });
