@@ -111,8 +111,8 @@ namespace TORVAVIA.Battles
                     }
 
                     // 総与ダメージの割合がスコアになる
-                    var base_ = attackeeStatus.FinalStatus[StatusType.HP] * attackee.LP - attackee.DamageCount;
-                    var ratio = (base_ != 0) ? damage / base_ : 0f;
+                    var remainingHP = attackeeStatus.FinalStatus[StatusType.HP] * attackee.LP - attackee.DamageCount;
+                    var ratio = (remainingHP != 0) ? damage / remainingHP : 0f;
 
                     // 味方へ加えるときは正負逆（正の値に変換）
                     if(attackee.Party == attacker.unit.Party)
@@ -269,7 +269,7 @@ namespace TORVAVIA.Battles
                     var counters = from a in builder.attackeeStatus.Abilities.OfType<CounterAbility>()
                                    orderby a.Guard descending
                                    select a;
-                    foreach(var counter_ in counters)
+                    foreach(var counter in counters)
                     {
                         if(damages.All(a => a.ResultType == DamageResultType.Fail))
                         {
@@ -277,33 +277,33 @@ namespace TORVAVIA.Battles
                         }
                         // A zero-power attack can be stopped only by a full guard (Guard of 1 or
                         // more).
-                        if(attacker.ability.PowerIsZero && counter_.Guard < 1)
+                        if(attacker.ability.PowerIsZero && counter.Guard < 1)
                         {
                             continue;   // 威力0はガードが無効
                         }
-                        if(!counter_.IsEnable(attackee, false, false))
+                        if(!counter.IsEnable(attackee, false, false))
                         {
                             continue;
                         }
-                        if(!counter_.Judge(attacker.status.AttackStatus))
+                        if(!counter.Judge(attacker.status.AttackStatus))
                         {
                             continue;
                         }
 
                         foreach(var damage in damages)
                         {
-                            damage.ExecuteGuard(counter_.Guard);
+                            damage.ExecuteGuard(counter.Guard);
                         }
 
                         // 完全ガードなら付帯効果が無効
-                        if(counter_.Guard == 1)
+                        if(counter.Guard == 1)
                         {
                             // Removing the target also drops its additions entry. When the target
                             // is the attacker, this also drops the recoils merged in above.
                             result.additions.Remove(attackee);
                         }
 
-                        result.counters.Add(attackee, counter_);
+                        result.counters.Add(attackee, counter);
                         break;
                     }
 
