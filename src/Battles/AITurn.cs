@@ -403,7 +403,7 @@ namespace TORVAVIA.Battles {
 				List<Unit> targets = subject.Battle.ComputeAbilityTargets(point.x, point.y, attackStatus, out area);
 				float score = 0f;
 				int? highestFoePriority = null;
-				bool suc = false;
+				bool scored = false;
 				foreach (Unit target in targets) {
 					Dictionary<RelativePosition, EngageExpectation> expectations;
 					// Targets missing from the cache, or seen from a relative position with no
@@ -416,7 +416,7 @@ namespace TORVAVIA.Battles {
 					if (!expectations.TryGetValue(relativePosition, out expectation)) {
 						continue;
 					}
-					suc = true;
+					scored = true;
 					score += expectation.ExpectScore.Value;
 					int foePriority;
 					// Only targets with a positive expected score set the foe priority, and the
@@ -433,13 +433,13 @@ namespace TORVAVIA.Battles {
 				// Recoil is added once per target cell. A nonzero recoil alone is enough to
 				// produce a scheme.
 				if (recoilScoreCache.TryGetValue(attackStatus.ability, out recoilScore) && recoilScore != 0f) {
-					suc = true;
+					scored = true;
 					score += recoilScore;
 				}
 
 				// Wait abilities are kept even at a zero or negative score. Other abilities need a
 				// positive total.
-				if (suc && (score > 0f || ability.IsWaitAbility)) {
+				if (scored && (score > 0f || ability.IsWaitAbility)) {
 					yield return new Scheme(score, subject.position, point, ability, area, highestFoePriority);
 				}
 			}
