@@ -12,10 +12,6 @@ namespace TORVAVIA.AbilityEffects
 	/// </summary>
 	public class SimpleAbilityEffect : AbilityEffect
 	{
-		/// <summary>
-		/// One scheduled effect: spawns a prefab at a chosen place, then optionally shakes the
-		/// view, shakes color and punches the zoom.
-		/// </summary>
 		[Header("SimpleEffectAbility")]
 		[SerializeField] private Effect[] initialEffects;
 		[SerializeField] private float duration = 1;
@@ -33,6 +29,10 @@ namespace TORVAVIA.AbilityEffects
 		[SerializeField] private float[] flashTimes;
 		[SerializeField] private SoundEffect[] soundEffects;
 
+		/// <summary>
+		/// One scheduled effect: spawns a prefab at a chosen place, then optionally shakes the
+		/// view, shakes color and punches the zoom.
+		/// </summary>
 		[System.Serializable]
 		private class Effect
 		{
@@ -61,20 +61,20 @@ namespace TORVAVIA.AbilityEffects
 				{
 					if (prefab != null)
 					{
-						var toDic = new Dictionary<GameObject, Unit>();
+						var createdEffects = new Dictionary<GameObject, Unit>();
 						switch (position)
 						{
 							case PositionType.TargetPivots:
 								// TargetPivots and TargetFoots map each spawned object to its
 								// target unit; the other position types map to null.
-								toDic = parameter.CreateEffectsAtPivot(prefab, offset, skipWhenFailed, index);
+								createdEffects = parameter.CreateEffectsAtPivot(prefab, offset, skipWhenFailed, index);
 								break;
 							case PositionType.TargetFoots:
-								toDic = parameter.CreateEffectsAtFoot(prefab, offset, skipWhenFailed, index);
+								createdEffects = parameter.CreateEffectsAtFoot(prefab, offset, skipWhenFailed, index);
 								break;
 							case PositionType.Cell:
 								// SpriteStudio roots are created through the manager and ignore
-								// offset, angle and scale, because toDic stays empty for them.
+								// offset, angle and scale, because createdEffects stays empty for them.
 								if (prefab.GetComponent<Script_SpriteStudio_Root>())
 								{
 									var spriteStudio = parameter.Subject.Battle.SpriteStudioManager.Create(prefab);
@@ -82,17 +82,17 @@ namespace TORVAVIA.AbilityEffects
 								}
 								else
 								{
-									var obj = Instantiate(prefab, parameter.TargetCellPosition + offset, Quaternion.identity);
-									toDic = new Dictionary<GameObject, Unit>() { { obj, null } };
+									var cellEffect = Instantiate(prefab, parameter.TargetCellPosition + offset, Quaternion.identity);
+									createdEffects = new Dictionary<GameObject, Unit>() { { cellEffect, null } };
 								}
 								break;
 							case PositionType.SubjectFoot:
-								var obj2 = Instantiate(prefab, parameter.Subject.FootPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj2, null } };
+								var subjectFootEffect = Instantiate(prefab, parameter.Subject.FootPosition + offset, Quaternion.identity);
+								createdEffects = new Dictionary<GameObject, Unit>() { { subjectFootEffect, null } };
 								break;
 							case PositionType.SubjectPivot:
-								var obj3 = Instantiate(prefab, parameter.Subject.PivotPosition + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj3, null } };
+								var subjectPivotEffect = Instantiate(prefab, parameter.Subject.PivotPosition + offset, Quaternion.identity);
+								createdEffects = new Dictionary<GameObject, Unit>() { { subjectPivotEffect, null } };
 								break;
 							case PositionType.Ground:
 								var fieldHeight = Battle.Instance.BattleField.Height;
@@ -107,29 +107,29 @@ namespace TORVAVIA.AbilityEffects
 										break;
 									}
 								}
-								var position3 = StageUtil.GetUnitFootPosition(parameter.targetCell.x, groundY);
+								var groundPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, groundY);
 
-								var obj4 = Instantiate(prefab, position3 + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj4, null } };
+								var groundEffect = Instantiate(prefab, groundPosition + offset, Quaternion.identity);
+								createdEffects = new Dictionary<GameObject, Unit>() { { groundEffect, null } };
 								break;
 							case PositionType.CellBottom:
-								var position5 = StageUtil.GetUnitFootPosition(parameter.targetCell.x, parameter.targetCell.y);
-								var obj5 = Instantiate(prefab, position5 + offset, Quaternion.identity);
-								toDic = new Dictionary<GameObject, Unit>() { { obj5, null } };
+								var cellBottomPosition = StageUtil.GetUnitFootPosition(parameter.targetCell.x, parameter.targetCell.y);
+								var cellBottomEffect = Instantiate(prefab, cellBottomPosition + offset, Quaternion.identity);
+								createdEffects = new Dictionary<GameObject, Unit>() { { cellBottomEffect, null } };
 								break;
 							default:
 								Debug.LogError("wrong position type");
 								break;
 						}
 
-						if (toDic != null)
+						if (createdEffects != null)
 						{
 							// Final scale multiplies component-wise, e.g. scale (2,1,1) on a
 							// prefab scaled (0.5,0.5,0.5) gives (1,0.5,0.5).
-							var co = scale;
-							co.Scale(prefab.transform.localScale);
+							var finalScale = scale;
+							finalScale.Scale(prefab.transform.localScale);
 
-							foreach (var effect in toDic)
+							foreach (var effect in createdEffects)
 							{
 								if (effectAngle == EffectAngleType.Identity)
 								{
@@ -168,7 +168,7 @@ namespace TORVAVIA.AbilityEffects
 									effect.Key.transform.forward = forward;
 								}
 
-								effect.Key.transform.localScale = co;
+								effect.Key.transform.localScale = finalScale;
 								foreach (var obj in effect.Key.GetComponents<AbilityEffectObject>())
 								{
 									obj.OnCreated(parameter);

@@ -33,7 +33,7 @@ namespace TORVAVIA.Battles {
 			// Abilities are dropped when the AI use limit is reached, when they cannot be used in
 			// the current move or action state, or when an HP-based setting rejects them. What
 			// remains is sorted into summon, major or minor lists.
-			foreach (IActionAbility actionAbility in ((System.Collections.IEnumerable)status.Abilities).OfType<IActionAbility>()) {
+			foreach (IActionAbility actionAbility in status.Abilities.OfType<IActionAbility>()) {
 				var usableCountMap = this.Unit.Ghost.Shell.AbilityUsableCountByAIMap;
 				if (usableCountMap != null) {
 					int usedCount = this.Unit.UsedCounts[actionAbility];
@@ -50,7 +50,7 @@ namespace TORVAVIA.Battles {
 				if (this.Unit.Ghost.Shell.AIAbilitySettings != null) {
 					bool allowed = true;
 					foreach (Shell.AIAbilitySetting setting in this.Unit.Ghost.Shell.AIAbilitySettings) {
-						if ((UnityEngine.Object)setting.Ability == (UnityEngine.Object)ability && !setting.Judge(normalizedHP)) {
+						if (setting.Ability == ability && !setting.Judge(normalizedHP)) {
 							allowed = false;
 							break;
 						}
@@ -403,7 +403,7 @@ namespace TORVAVIA.Battles {
 				List<Unit> targets = subject.Battle.ComputeAbilityTargets(point.x, point.y, attackStatus, out area);
 				float score = 0f;
 				int? highestFoePriority = null;
-				bool suc = false;
+				bool scored = false;
 				foreach (Unit target in targets) {
 					Dictionary<RelativePosition, EngageExpectation> expectations;
 					// Targets missing from the cache, or seen from a relative position with no
@@ -416,7 +416,7 @@ namespace TORVAVIA.Battles {
 					if (!expectations.TryGetValue(relativePosition, out expectation)) {
 						continue;
 					}
-					suc = true;
+					scored = true;
 					score += expectation.ExpectScore.Value;
 					int foePriority;
 					// Only targets with a positive expected score set the foe priority, and the
@@ -433,13 +433,13 @@ namespace TORVAVIA.Battles {
 				// Recoil is added once per target cell. A nonzero recoil alone is enough to
 				// produce a scheme.
 				if (recoilScoreCache.TryGetValue(attackStatus.ability, out recoilScore) && recoilScore != 0f) {
-					suc = true;
+					scored = true;
 					score += recoilScore;
 				}
 
 				// Wait abilities are kept even at a zero or negative score. Other abilities need a
 				// positive total.
-				if (suc && (score > 0f || ability.IsWaitAbility)) {
+				if (scored && (score > 0f || ability.IsWaitAbility)) {
 					yield return new Scheme(score, subject.position, point, ability, area, highestFoePriority);
 				}
 			}
