@@ -30,16 +30,16 @@ namespace TORVAVIA.SelectStages {
             var value = Mathf.FloorToInt(slider.value);
             var price = article.Price * value;
 
-            var n = GameData.Instance.CountArticleWithEquipment(article);
-            // n counts owned plus equipped. Subtracting the stock count leaves n2 as equipped
-            // only, so n - n2 is the stock count.
-            var n2 = n - GameData.Instance.ArticleCounts[article];
+            var totalCount = GameData.Instance.CountArticleWithEquipment(article);
+            // totalCount counts owned plus equipped. Subtracting the stock count leaves equippedCount
+            // as equipped only, so totalCount - equippedCount is the stock count.
+            var equippedCount = totalCount - GameData.Instance.ArticleCounts[article];
 
             var sb = new StringBuilder();
             sb.Append(Localization.Get(article.DisplayName)).AppendLine("を購入します");
-            sb.Append("所持数 : ").Append(n - n2);
-            if (n2 > 0) {
-                sb.Append(Environment.NewLine).Append("装備数 : ").Append(n2);
+            sb.Append("所持数 : ").Append(totalCount - equippedCount);
+            if (equippedCount > 0) {
+                sb.Append(Environment.NewLine).Append("装備数 : ").Append(equippedCount);
             }
             sb.Append(Environment.NewLine).Append("購入数 : ").Append(value)
               .Append(Environment.NewLine).Append(price).Append("G");
@@ -50,15 +50,15 @@ namespace TORVAVIA.SelectStages {
             if (slider.value == 0f) {
                 return;
             }
-            var num = Mathf.FloorToInt(slider.value);
-            var price = num * article.Price;
+            var count = Mathf.FloorToInt(slider.value);
+            var price = count * article.Price;
             // Price is checked again because money can differ from when the slider range was set.
             if (price > GameData.Instance.Money) {
                 return;
             }
 
             GameData.Instance.Money -= price;
-            GameData.Instance.AddArticle(article, num);
+            GameData.Instance.AddArticle(article, count);
 
             article.OnBought();
             // The callback runs after Destroy is queued; Unity destroys at frame end, so the

@@ -38,18 +38,18 @@ namespace TORVAVIA.SelectStages {
             onClicked(Article);
         }
         public void Refresh() {
-            var n = GameData.Instance.ArticleCounts[Article];
-            var n2 = GameData.Instance.CountArticleWithEquipment(Article);
+            var count = GameData.Instance.ArticleCounts[Article];
+            var totalCount = GameData.Instance.CountArticleWithEquipment(Article);
             // Equipable items show "stock+equipped", e.g. 2 in stock and 3 total shows "2+1".
             if (Article is EquipableArticle) {
-                var n3 = n2 - n;
-                playersArticleCountLabel.text = n + "+" + n3;
+                var equippedCount = totalCount - count;
+                playersArticleCountLabel.text = count + "+" + equippedCount;
             } else {
-                playersArticleCountLabel.text = "" + n;
+                playersArticleCountLabel.text = "" + count;
             }
             // The capacity label does not disable the button; ShopView.OnClicked enforces the
             // limit.
-            if (n2 >= Article.Capacity) {
+            if (totalCount >= Article.Capacity) {
                 priceLabel.text = "所持上限";
             } else {
                 priceLabel.text = Article.Price + "G";

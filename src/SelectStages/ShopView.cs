@@ -23,18 +23,18 @@ namespace TORVAVIA.SelectStages {
             if (GameData.Instance.Money < article.Price) {
                 return;
             }
-            var n = GameData.Instance.CountArticleWithEquipment(article);
-            if (n >= article.Capacity) {
+            var totalCount = GameData.Instance.CountArticleWithEquipment(article);
+            if (totalCount >= article.Capacity) {
                 UIResource.Instance.CreateOkDialog(
                     Localization.Get("Shop.CapacityWarning"),
                     Localization.Get("Shop.CapacityWarningOk"));
                 return;
             }
-            var obj = Instantiate(shopDialogPrefab).GetComponent<ShopDialog>();
+            var dialog = Instantiate(shopDialogPrefab).GetComponent<ShopDialog>();
             // After a purchase every item refreshes, since money and counts affect all of them.
-            obj.Show(article, () => {
-                foreach (Transform n2 in scrollRect.content) {
-                    n2.GetComponent<ShopItem>().Refresh();
+            dialog.Show(article, () => {
+                foreach (Transform child in scrollRect.content) {
+                    child.GetComponent<ShopItem>().Refresh();
                 }
             });
         }
