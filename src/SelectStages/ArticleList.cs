@@ -39,10 +39,10 @@ namespace TORVAVIA.SelectStages
 			this.Show(typeof(T), a => submittedCallback(a as T), removeTargetArticle, condition == null ? (Func<Article, bool>)null : a => condition(a as T));
 		}
 
-		private void Show(Type T, Action<Article> submittedCallback, Article removeTargetArticle, Func<Article, bool> condition)
+		private void Show(Type type, Action<Article> submittedCallback, Article removeTargetArticle, Func<Article, bool> condition)
 		{
 			this.removeTargetArticle = removeTargetArticle;
-			this.type = T;
+			this.type = type;
 			this.callback = submittedCallback;
 			this.condition = condition;
 			// When a slot already holds an article, it is shown first as a disabled row. A
@@ -54,16 +54,16 @@ namespace TORVAVIA.SelectStages
 				item.Set(removeTargetArticle, null);
 				item.SetCallback(null);
 
-				var obj2 = Instantiate(this.articleListItemPrefab, this.articleListContentsRoot, false);
-				var item2 = obj2.GetComponent<ArticleListItem>();
-				item2.Set(Localization.Get("SelectStage.Menu.EquipArticle.Remove"), null);
-				item2.SetCallback(submittedCallback);
+				var removeObj = Instantiate(this.articleListItemPrefab, this.articleListContentsRoot, false);
+				var removeItem = removeObj.GetComponent<ArticleListItem>();
+				removeItem.Set(Localization.Get("SelectStage.Menu.EquipArticle.Remove"), null);
+				removeItem.SetCallback(submittedCallback);
 			}
 			var articles = GameData.Instance.ArticleCounts.Keys.OrderBy(a => a.sortingOrder);
 			var empty = true;
 			foreach (var article in articles)
 			{
-				if (!T.IsInstanceOfType(article))
+				if (!type.IsInstanceOfType(article))
 					continue;
 				// Articles with a count of zero or less stay in the dictionary but are hidden
 				// here.
