@@ -57,8 +57,7 @@ namespace TORVAVIA.SelectStages
 			var ray = SelectStage.Instance.EyeTarget.Camera.ScreenPointToRay(screenPos);
 			var x = -ray.direction.x / ray.direction.y * ray.origin.y + ray.origin.x;
 			var z = -ray.direction.z / ray.direction.y * ray.origin.y + ray.origin.z;
-			var pos = new Vector3(x, 0, z);
-			return pos;
+			return new Vector3(x, 0, z);
 		}
 
 		public override bool OnButtonDown(string button)

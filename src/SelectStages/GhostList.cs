@@ -35,9 +35,8 @@ namespace TORVAVIA.SelectStages
 				ghosts = ghosts.Where(condition);
 			// Higher-level ghosts are listed first.
 			var list = ghosts.OrderByDescending(a => a.Level);
-			foreach (var item in list)
+			foreach (var ghost in list)
 			{
-				var ghost = item;
 				var obj = Instantiate(this.ghostListItemPrefab, this.scrollRect.content, false);
 				var ghostListItem = obj.GetComponent<GhostListItem>();
 				ghostListItem.Show(ghost, () => callback(ghost));
