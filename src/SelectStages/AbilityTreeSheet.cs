@@ -71,7 +71,7 @@ namespace TORVAVIA.SelectStages
 			// up among the created nodes.
 			foreach (var node in this.nodes)
 			{
-				var parents = node.Node.RequiredAbilities.Select(@_ => this.nodes.Find(n => n.Node.Ability == @_));
+				var parents = node.Node.RequiredAbilities.Select(ability => this.nodes.Find(n => n.Node.Ability == ability));
 				foreach (var parent in parents)
 				{
 					// Each edge is centred between the two nodes, stretched to their distance and
@@ -81,13 +81,13 @@ namespace TORVAVIA.SelectStages
 					var d = parent.transform.localPosition - node.transform.localPosition;
 					var angle = Mathf.Atan2(d.y, d.x);
 					var obj = Instantiate(this.edgePrefab, this.scrollRect.content, false);
-					var object3D = obj.transform as RectTransform;
-					object3D.sizeDelta = new Vector2(d.magnitude, 16);
-					object3D.localRotation = Quaternion.Euler(0, 0, Mathf.Rad2Deg * angle);
-					object3D.localPosition = p;
+					var edgeTransform = obj.transform as RectTransform;
+					edgeTransform.sizeDelta = new Vector2(d.magnitude, 16);
+					edgeTransform.localRotation = Quaternion.Euler(0, 0, Mathf.Rad2Deg * angle);
+					edgeTransform.localPosition = p;
 					// Sibling index 0 puts the edge behind the nodes, so lines never cover node
 					// buttons.
-					object3D.SetSiblingIndex(0);
+					edgeTransform.SetSiblingIndex(0);
 				}
 			}
 			this.scrollRect.normalizedPosition = Vector2.zero;
@@ -144,12 +144,12 @@ namespace TORVAVIA.SelectStages
 
 		private void Refresh()
 		{
-			this.ghost.ComputeUnlockableAbilities(out Dictionary<global::TORVAVIA.AbilityTreeSheet.Node, global::TORVAVIA.AbilityTreeSheet.NodeState> nodes);
+			this.ghost.ComputeUnlockableAbilities(out Dictionary<global::TORVAVIA.AbilityTreeSheet.Node, global::TORVAVIA.AbilityTreeSheet.NodeState> states);
 			foreach (var node in this.nodes)
 			{
 				// Refresh expects ComputeUnlockableAbilities to return a state for every node on
 				// this sheet. A missing node makes the indexer throw.
-				node.Set(nodes[node.Node]);
+				node.Set(states[node.Node]);
 			}
 			this.unlockAbilityLabel.text = "AP " + ghost.UnlockAbilityPoints[ghost.Job];
 		}
