@@ -61,43 +61,43 @@ namespace TORVAVIA.SelectStages
 				Destroy(obj);
 			}
 			linkObjects.Clear();
-			foreach (var formNode in nodes)
+			foreach (var fromNode in nodes)
 			{
 				var index = 0;
-				foreach (var toNode in formNode.Links)
+				foreach (var toNode in fromNode.Links)
 				{
 					// A link is drawn only if it survived the end-point cut and both ends are
 					// visible.
-					if (graph.NextNodesFrom(formNode).ContainsKey(toNode) && formNode.gameObject.activeSelf && toNode.gameObject.activeSelf)
+					if (graph.NextNodesFrom(fromNode).ContainsKey(toNode) && fromNode.gameObject.activeSelf && toNode.gameObject.activeSelf)
 					{
-						var formOrigin = formNode.transform.position;
+						var fromOrigin = fromNode.transform.position;
 						var toOrigin = toNode.transform.position;
 						// Without offsets the control points sit at 30% and 70% of the straight
 						// line, giving a straight link, so two points suffice.
-						var c0 = Vector3.Lerp(formOrigin, toOrigin, 0.3f);
-						var c1 = Vector3.Lerp(formOrigin, toOrigin, 0.7f);
+						var c0 = Vector3.Lerp(fromOrigin, toOrigin, 0.3f);
+						var c1 = Vector3.Lerp(fromOrigin, toOrigin, 0.7f);
 						var resolution = 2;
 						// The offsets are matched to links by index; a link with none stays
 						// straight.
-						if (index < formNode.LinkFromOffsets.Length)
+						if (index < fromNode.LinkFromOffsets.Length)
 						{
-							var offset = formNode.LinkFromOffsets[index];
-							var v = toOrigin - formOrigin;
+							var offset = fromNode.LinkFromOffsets[index];
+							var v = toOrigin - fromOrigin;
 							// The cross product with up is perpendicular to the link on the ground
 							// and scales with its length, so the bend is relative to distance.
 							var add = Vector3.Cross(v, Vector3.up);
 							c0 -= add * offset;
 							resolution = 32;
 						}
-						if (index < formNode.LinkToOffsets.Length)
+						if (index < fromNode.LinkToOffsets.Length)
 						{
-							var offset = formNode.LinkToOffsets[index];
-							var v = toOrigin - formOrigin;
+							var offset = fromNode.LinkToOffsets[index];
+							var v = toOrigin - fromOrigin;
 							var add = Vector3.Cross(v, Vector3.up);
 							c1 -= add * offset;
 							resolution = 32;
 						}
-						var curve = CubicFunction3.Process4Points(0, formOrigin, 1, toOrigin, 0.3f, c0, 0.7f, c1);
+						var curve = CubicFunction3.Process4Points(0, fromOrigin, 1, toOrigin, 0.3f, c0, 0.7f, c1);
 
 						var rates = new float[resolution];
 						for (var i = 0; i < rates.Length; i++)
