@@ -26,7 +26,7 @@ namespace TORVAVIA.SelectStages.CreateSlaves
 			this.onCanceled = onCanceled;
 			gameObject.SetActive(true);
 
-			var isFirst = false;
+			var firstIsOn = false;
 			foreach (var j in shell.ChangeableJobs)
 			{
 				var item = Instantiate(itemPrefab, scrollRect.content).GetComponent<SelectJobItem>();
@@ -35,9 +35,9 @@ namespace TORVAVIA.SelectStages.CreateSlaves
 				item.Set(j);
 				// Only the first job is switched on, so one toggle is active from the start and
 				// OnSubmitted always has a current item.
-				if (!isFirst)
+				if (!firstIsOn)
 				{
-					isFirst = true;
+					firstIsOn = true;
 					item.Toggle.isOn = true;
 				}
 			}
