@@ -53,31 +53,31 @@ namespace TORVAVIA.SelectStages {
                 var maxY = corners.Max(a => a.y) + window.transform.localPosition.y;
                 var minY = corners.Min(a => a.y) + window.transform.localPosition.y;
 
-                var rt2 = (RectTransform)transform;
-                var corners2 = new Vector3[4];
-                rt2.GetLocalCorners(corners2);
-                var maxX2 = corners2.Max(a => a.x);
-                var minX2 = corners2.Min(a => a.x);
-                var maxY2 = corners2.Max(a => a.y);
-                var minY2 = corners2.Min(a => a.y);
+                var boundsRect = (RectTransform)transform;
+                var boundsCorners = new Vector3[4];
+                boundsRect.GetLocalCorners(boundsCorners);
+                var boundsMaxX = boundsCorners.Max(a => a.x);
+                var boundsMinX = boundsCorners.Min(a => a.x);
+                var boundsMaxY = boundsCorners.Max(a => a.y);
+                var boundsMinY = boundsCorners.Min(a => a.y);
 
                 var offset = Vector3.zero;
                 // Each axis is pushed back inside the bounds. If the window is wider or taller
                 // than the bounds, the max-side check runs second and wins, so the far edge is
                 // kept inside. Example: minX -520 against bound -500 gives offset +20.
-                if (minX < minX2) {
-                    offset.x = minX2 - minX;
+                if (minX < boundsMinX) {
+                    offset.x = boundsMinX - minX;
                 }
-                if (maxX > maxX2) {
-                    offset.x = maxX2 - maxX;
-                }
-
-                if (minY < minY2) {
-                    offset.y = minY2 - minY;
+                if (maxX > boundsMaxX) {
+                    offset.x = boundsMaxX - maxX;
                 }
 
-                if (maxY > maxY2) {
-                    offset.y = maxY2 - maxY;
+                if (minY < boundsMinY) {
+                    offset.y = boundsMinY - minY;
+                }
+
+                if (maxY > boundsMaxY) {
+                    offset.y = boundsMaxY - maxY;
                 }
 
                 if (offset.sqrMagnitude > 0f) {
