@@ -36,8 +36,8 @@ namespace TORVAVIA.SelectStages
 		private void OnClickedSlot(int index)
 		{
 			var list = Instantiate(UIResource.Instance.ghostListPrefab, transform, false);
-			var l = list.GetComponent<GhostList>();
-			l.Show(ghost =>
+			var ghostList = list.GetComponent<GhostList>();
+			ghostList.Show(ghost =>
 			{
 				GameData.Instance.BattleSlaves[index] = ghost;
 				Destroy(list);
