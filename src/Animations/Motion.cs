@@ -46,15 +46,15 @@ namespace TORVAVIA.Animations
 					return this.stateNames[this.stateNames.Length - 1];
 				}
 			}
-			int num = Array.BinarySearch<float>(this.times, elapsedTime);
-			if (num < 0)
+			int index = Array.BinarySearch<float>(this.times, elapsedTime);
+			if (index < 0)
 			{
 				// A miss gives the complement of the first larger entry, so the state whose end
 				// time lies ahead is chosen; an exact hit on an end time picks the state ending
 				// there.
-				num = ~num;
+				index = ~index;
 			}
-			return this.stateNames[num];
+			return this.stateNames[index];
 		}
 	}
 }
