@@ -15,16 +15,16 @@ namespace TORVAVIA.Tweens
 		}
 
 
-		public Scale To(Vector3 position)
+		public Scale To(Vector3 scale)
 		{
-			this.to = position;
+			this.to = scale;
 			return this;
 		}
 
 
-		public Scale From(Vector3 position)
+		public Scale From(Vector3 scale)
 		{
-			this.@from = position;
+			this.@from = scale;
 			return this;
 		}
 
