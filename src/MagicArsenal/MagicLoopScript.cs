@@ -20,7 +20,7 @@ namespace MagicArsenal
 		
 		//Effect player
 		IEnumerator EffectLoop (){
-			var effectPlayer=(GameObject)Instantiate(chosenEffect, transform.position, transform.rotation );
+			var effectPlayer=Instantiate(chosenEffect, transform.position, transform.rotation );
 			yield return new WaitForSeconds(loopTimeLimit);
 			Destroy(effectPlayer);
 			// The coroutine restarts itself, so the effect repeats until this component stops
