@@ -44,12 +44,12 @@ namespace TORVAVIA.Tweens
 			var y = UnityEngine.Random.Range(-reduction * this.amount.y, reduction * this.amount.y);
 			var z = UnityEngine.Random.Range(-reduction * this.amount.z, reduction * this.amount.z);
 
-			var currentPosition = new Vector3(x, y, z);
+			var offset = new Vector3(x, y, z);
 
 			if (this.local)
-				this.Target.transform.localPosition = (Vector3)this.initialPosition + currentPosition;
+				this.Target.transform.localPosition = (Vector3)this.initialPosition + offset;
 			else
-				this.Target.transform.position = (Vector3)this.initialPosition + currentPosition;
+				this.Target.transform.position = (Vector3)this.initialPosition + offset;
 		}
 
 
