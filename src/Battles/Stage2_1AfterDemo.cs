@@ -19,8 +19,7 @@ namespace TORVAVIA.Battles
             MusicManager.Instance.Play(bgm);
             ShowLetterBox();
 
-            // The first call is not awaited, while the next one is; only the F1 friend passes true
-            // in the fifth argument.
+            // Neither call is awaited; only the F1 friend passes true for rightAngle.
             CreateFriend("E1", ShellTypeExpand.Load(ShellType.宿屋娘), 0, 0, false, 0, false, false);
             CreateFriend("F1", ShellTypeExpand.Load(ShellType.サモナー), 0, 0, true, 0, false, false);
             yield return new WaitForSeconds(1f);
